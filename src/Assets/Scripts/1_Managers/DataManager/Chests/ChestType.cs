@@ -1,0 +1,12 @@
+namespace Lanvedex
+{
+	public class ChestType
+	{
+		public int Id { get; private set; }
+
+		public ChestType(int id)
+		{
+			Id = id;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Lanvedex.Window
+{
+	public class PagePreloaderWindow : Window
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Lanvedex.Window.ComboBanner
+{
+    public class SpecialProductBanner : BaseBanner
+    {
+        public void Init(Product product)
+        {
+        }
+    }
+}

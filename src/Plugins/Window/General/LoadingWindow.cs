@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Lanvedex.Window
+{
+    public class LoadingWindow : Window
+    {
+    }
+}

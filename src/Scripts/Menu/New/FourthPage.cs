@@ -1,0 +1,8 @@
+using UnityEngine;
+using DG.Tweening;
+namespace Lanvedex.Menu.New
+{
+    public class FourthPage : Page
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+namespace Lanvedex.Menu.New
+{
+    public class MainMenu : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Lanvedex.Menu.New
+{
+    public abstract class Page : MonoBehaviour
+    {
+
+    }
+}

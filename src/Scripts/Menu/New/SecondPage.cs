@@ -1,0 +1,9 @@
+using UnityEngine;
+using DG.Tweening;
+
+namespace Lanvedex.Menu.New
+{
+    public class SecondPage : Page
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using DG.Tweening;
+
+namespace Lanvedex.Menu.New
+{
+    public class ThirdPage : Page
+    {
+
+    }
+}
