@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Lanvedex.UI;
 using Lanvedex.Window;
-using Lanvedex.Audio;
 using Lanvedex.Network;
 using Lanvedex.Network.Response;
-using Lanvedex.TimeUtility;
 
 namespace Lanvedex.Menu
 {

@@ -102,7 +102,7 @@ namespace Lanvedex.Menu
             if (Singleton<DataManager>.Instance.NeedShowRateAppWindow())
                 yield return ShowRateAppWindow();
 
-            if (Singleton<DataManager>.Instance.UserInfo.TutorialSettings.MainStatus != TutorialStatus.LocalGames && !ComboBannerWindow.IsShowed)
+            if (Singleton<DataManager>.Instance.UserInfo.TutorialSettings.MainStatus != E_TutorialStatus.None && !ComboBannerWindow.IsShowed)
                 yield return ShowComboBannerWindow();
 
             if (onAllWindowShowed != null)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Lanvedex.Window.ComboBanner;
-using Lanvedex.Window.Store;
 using Lanvedex.Network;
 using Lanvedex.Network.Response;
 using System;

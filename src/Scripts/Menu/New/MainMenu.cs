@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 namespace Lanvedex.Menu.New
 {
     public class MainMenu : MonoBehaviour

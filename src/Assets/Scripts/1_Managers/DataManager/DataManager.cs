@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Lanvedex.GameEvents;
-using Lanvedex.Match3;
-using Lanvedex.Skins;
-using Lanvedex.Ships;
 using UnityEngine;
 namespace Lanvedex
 {

@@ -4,7 +4,6 @@ using Lanvedex.Game.MatchBehavior;
 using Lanvedex.Network;
 using Lanvedex.Window;
 using Lanvedex.Network.Response;
-using Lanvedex.Infrastructure;
 
 namespace Lanvedex.Game
 {

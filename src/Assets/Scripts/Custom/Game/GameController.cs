@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Lanvedex.Window;
-using Lanvedex.Infrastructure;
 using Lanvedex.Network;
 using Lanvedex.Network.Response;
 using Lanvedex.Game.MatchBehavior;

@@ -1,7 +1,7 @@
 using System;
 
 namespace Lanvedex.Network {
-    public class Response {
+    namespace Response {
         [Serializable]
         public class Body {
             public int code;

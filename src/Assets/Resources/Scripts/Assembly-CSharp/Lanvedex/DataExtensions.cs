@@ -22,12 +22,12 @@ namespace Lanvedex
 			return new ChestType(value.id);
 		}
 
-		public static Dictionary<int, Chest> CreateChests(Lanvedex.Network.Response.Chest[] responseChests, Dictionary<int, ChestType> chestTypes)
+		public static Dictionary<int, Chest> CreateChests(this Lanvedex.Network.Response.Chest[] responseChests, Dictionary<int, ChestType> chestTypes)
 		{
 			var chests = new Dictionary<int, Chest>(chestTypes.Count);
 			foreach(var chesType in chestTypes)
 			{
-				chests.Add(chesType.Key, new Chest(chesType.Value));
+				chests.Add(chesType.Key, new Chest(chesType.Value, 0));
 			}
 			for(int i = 0; i < responseChests.Length; i++)
 			{
@@ -124,7 +124,7 @@ namespace Lanvedex
 			var drafts = new Dictionary<int, Draft>(draftTypes.Count);
 			foreach(var kv in draftTypes)
 			{
-				drafts.Add(kv.Value.Id, new Draft(kv.Value));
+				drafts.Add(kv.Value.Id, new Draft(kv.Value, 0));
 			}
 			for(int i = 0; i < values.Length; i++)
 			{
@@ -381,7 +381,7 @@ namespace Lanvedex
 			return new Skin(value.id, skinType, properyTypes.ToArray());
 		}
 
-		public static Dictionary<int, Ship> CreateShips(Lanvedex.Network.Response.Ship[] responseShips, Network.Response.Skin[] responseSkins, Dictionary<int, ShipType> shipTypes, Dictionary<int, SkinType> skinTypes)
+		public static Dictionary<int, Ship> CreateShips(this Lanvedex.Network.Response.Ship[] responseShips, Network.Response.Skin[] responseSkins, Dictionary<int, ShipType> shipTypes, Dictionary<int, SkinType> skinTypes)
 		{
 			var ships = new Dictionary<int, Ship>(shipTypes.Count);
 			foreach(var shipType in shipTypes)

@@ -21,11 +21,11 @@ namespace Lanvedex
 		}
 		public bool IsBoostSpent
 		{
-			get { return MatchType == E_MatchType.Pvp || MatchType == E_MatchType.Match3Event; }
+			get { return MatchType == E_MatchType.PVP || MatchType == E_MatchType.Match3Event; }
         }
 		public bool IsDailyQuestEnabled
 		{
-			get { return MatchType == E_MatchType.Pvp || MatchType == E_MatchType.Match3Event; }
+			get { return MatchType == E_MatchType.PVP || MatchType == E_MatchType.Match3Event; }
         }
 
 		public Match(E_MatchType matchType, int id, PlayerInfo playerInfo, PlayerInfo opponentInfo, BotInfo botInfo = null) {

@@ -1,0 +1,57 @@
+// The host example: does the engine's part. Starts the engine stand-in on the first scene (Start) with the game loaded,
+// runs frames in real time, prints the screen when it changes and the game's log, and reads commands on stdin:
+//   click NAME | type NAME TEXT | press NAME | release NAME | key Escape | wait SECONDS | screen | quit
+// NAME may be a path tail (InputNicknameView/okButton). End of input quits. It holds no layout and no game logic.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class Program
+{
+    public static void Main()
+    {
+        var commands = new BlockingCollection<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Add(line); commands.CompleteAdding(); }) { IsBackground = true }.Start();
+        UnityEngine.Debug.onLog += text => Console.WriteLine("log: " + text);
+        Console.WriteLine("game: " + typeof(Lanvedex.Start.StartController).Assembly.GetName().Name);
+
+        Engine.LoadScene(0);
+        string shown = null;
+        double waitUntil = 0;
+        var clock = Stopwatch.StartNew();
+        while (true)
+        {
+            Engine.Step();
+            string screen = Ui.Screen();
+            if (screen != shown)
+                Console.WriteLine("--- screen ---\n" + (shown = screen));
+
+            while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryTake(out string command))
+            {
+                string[] words = command.Trim().Split(' ', 3);
+                string name = words.Length > 1 ? words[1] : "";
+                bool done = true;
+                switch (words[0])
+                {
+                    case "click": done = Ui.Click(name); break;
+                    case "type": done = Ui.Type(name, words.Length > 2 ? words[2] : ""); break;
+                    case "press": done = Ui.Press(name); break;
+                    case "release": done = Ui.Release(name); break;
+                    case "key": Ui.Key(name); break;
+                    case "wait": waitUntil = clock.Elapsed.TotalSeconds + double.Parse(name, System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "screen": Console.WriteLine("--- screen ---\n" + Ui.Screen()); break;
+                    case "quit": return;
+                    case "": break;
+                    default: Console.WriteLine("unknown command: " + command); break;
+                }
+                Console.WriteLine((done ? "> " : "> not found or not clickable: ") + command);
+            }
+            if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil)
+                return;
+            Thread.Sleep((int)(Engine.DeltaTime * 1000));
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Lanvedex
+{
+    public enum E_BoostType
+    {
+        Catch,
+        Clean,
+        Shuffle,
+        Hint
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanvedex
+{
+    public enum E_GameEventItemStatus
+    {
+        Play,
+        Won,
+        Lost
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanvedex
+{
+    public enum E_GameEventType
+    {
+        Boss
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lanvedex
+{
+    public enum E_GiftFromType
+    {
+        System,
+        InviteFriend
+    }
+}

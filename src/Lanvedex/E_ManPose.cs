@@ -1,0 +1,9 @@
+namespace Lanvedex
+{
+    public enum E_ManPose
+    {
+        Pose_1,
+        Pose_2,
+        Pose_3
+    }
+}

@@ -1,0 +1,10 @@
+namespace Lanvedex
+{
+    public enum E_MatchStatus
+    {
+        Started,
+        Ended,
+        Disconnection,
+        Cheater
+    }
+}

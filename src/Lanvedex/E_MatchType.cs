@@ -1,0 +1,10 @@
+namespace Lanvedex
+{
+    public enum E_MatchType
+    {
+        PVP,
+        Training,
+        Tutorial,
+        Match3Event
+    }
+}

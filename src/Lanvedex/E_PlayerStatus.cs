@@ -1,0 +1,11 @@
+namespace Lanvedex
+{
+    public enum E_PlayerStatus
+    {
+        Live,
+        Won,
+        Lost,
+        Draw,
+        Neutralized
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanvedex
+{
+    public enum E_RateAppStatus
+    {
+        NotRated = 0,
+        Rated,
+        Skipped
+    }
+}

@@ -1,0 +1,11 @@
+namespace Lanvedex
+{
+    public enum E_SkinRarity
+    {
+        Normal,
+        Rare,
+        Epic,
+        Legendary,
+        LegendaryUltraRare
+    }
+}

@@ -1,0 +1,31 @@
+namespace Lanvedex
+{
+    public enum E_StepType
+    {
+        WaitShowHomePage_ClickBattleOrSkipButton,
+        WaitStartRound_Collect3BladeChips,
+        WaitStopAllChips_ShowAttackCounter,
+        Collect4CannonChips,
+        WaitStopAllChips_Collect3ShielChips,
+        WaitStopAllChips_ShowLakyChip,
+        WaitEndRound,
+        SpeakAndShowAttack,
+        SpeakAndShowDefense,
+        SpeakBattleInfo,
+        WaitEndBattle,
+        WaitStartRound_UseCleanBoost,
+        UseCatchBoost,
+        SpeakOtherBoosts_ShowHintBoost,
+        ShowShuffleBoost,
+        WaitEndRound_Condition,
+        NotWinCondition,
+        WinCondition,
+        EndMainTutorial,
+        WaitEndMainTuorial_SpeakHelpNewbie,
+        WaitEndNewbieRank_SpeakEndHelpNewbie,
+        WaitLossMatch_ClickGallaryShips,
+        WaitShowGallaryShipsPage_ClickInfoButton,
+        WaitShowShipInfoPage_ClickUpgradeButton,
+        WaitOpenChestWithSkin_SpeakSkinInfo
+    }
+}
