@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Lanvedex;
+using Lanvedex.Game;
+using UnityEngine;
+using Xunit;
+
+namespace LigaPirata.Tests
+{
+    public class GridTests : FreshState
+    {
+        // Rows from the top (row 4) to the bottom (row 0), one digit per E_ChipType. No line of three;
+        // swapping (3,0)-(3,1) makes a row, (2,0)-(3,0) a column; no other swap makes a line.
+        private static readonly string[] Board = { "11034", "42011", "01322", "04120", "32241" };
+
+        private static Grid NewGrid(int seed, E_ChipType[] bufferChipTypes, out ChipData[,] chips)
+        {
+            var grid = new GameObject("Grid").AddComponent<Grid>();
+            grid.Init(5, 5, 1f, 1f);
+            grid.SetData(seed, null, 0, 0, bufferChipTypes);
+            chips = grid.GetNewChipDatas();
+            return grid;
+        }
+
+        // As GameProcess swaps two chips before it asks the grid for matches (its chip datas are the grid's own).
+        private static void Swap(ChipData[,] chips, int col1, int row1, int col2, int row2)
+        {
+            (chips[col1, row1].chipType, chips[col2, row2].chipType) = (chips[col2, row2].chipType, chips[col1, row1].chipType);
+        }
+
+        [Fact]
+        public void A_board_of_given_chips_matches_only_after_a_swap_that_lines_up_three()
+        {
+            var buffer = new List<E_ChipType>();
+            for (int col = 0; col < 5; col++)
+                for (int row = 0; row < 5; row++)
+                    buffer.Add((E_ChipType)(Board[4 - row][col] - '0'));
+            Grid grid = NewGrid(1, buffer.ToArray(), out ChipData[,] chips);
+
+            Assert.Equal(E_ChipType.Cannon, chips[3, 0].chipType);
+            Assert.False(grid.IsChipMatch(false));
+            Assert.True(grid.IsAvailableStep(false));
+
+            Swap(chips, 0, 0, 1, 0);
+            Assert.Empty(grid.GetChipMatches(false));
+            Swap(chips, 0, 0, 1, 0);
+
+            Swap(chips, 3, 0, 3, 1);
+            Assert.Equal(new[] { new Pos2(1, 0), new Pos2(2, 0), new Pos2(3, 0) }, Assert.Single(grid.GetChipMatches(false)));
+            Swap(chips, 3, 0, 3, 1);
+
+            Swap(chips, 2, 0, 3, 0);
+            Assert.Equal(new[] { new Pos2(3, 0), new Pos2(3, 1), new Pos2(3, 2) }, Assert.Single(grid.GetChipMatches(false)));
+        }
+
+        [Fact]
+        public void The_same_seed_deals_the_same_board_with_no_ready_line_but_a_move()
+        {
+            Grid grid = NewGrid(7001, null, out ChipData[,] first);
+            var dealt = (ChipData[,])first.Clone();
+            NewGrid(7001, null, out ChipData[,] second);
+
+            Assert.Equal(dealt, second);
+            Assert.False(grid.IsChipMatch(false));
+            Assert.True(grid.IsAvailableStep(false));
+        }
+    }
+}
