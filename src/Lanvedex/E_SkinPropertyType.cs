@@ -2,7 +2,7 @@ namespace Lanvedex
 {
     public enum E_SkinPropertyType
     {
-        CollectWheelsAdd_1,
+        CollectWheelsAdd_1 = 1,
         CollectBombsAdd_1,
         CollectBladesAdd_1,
         CollectCannonsAdd_1,

@@ -9,8 +9,8 @@ namespace LigaPirata.Tests
     public class GridTests : FreshState
     {
         // Rows from the top (row 4) to the bottom (row 0), one digit per E_ChipType. No line of three;
-        // swapping (3,0)-(3,1) makes a row, (2,0)-(3,0) a column; no other swap makes a line.
-        private static readonly string[] Board = { "11034", "42011", "01322", "04120", "32241" };
+        // swapping (3,0)-(3,1) makes a row up to the right edge, (1,3)-(2,3) a column up to the top; no other swap makes a line.
+        private static readonly string[] Board = { "41421", "43142", "21001", "23202", "31123" };
 
         private static Grid NewGrid(int seed, E_ChipType[] bufferChipTypes, out ChipData[,] chips)
         {
@@ -36,7 +36,7 @@ namespace LigaPirata.Tests
                     buffer.Add((E_ChipType)(Board[4 - row][col] - '0'));
             Grid grid = NewGrid(1, buffer.ToArray(), out ChipData[,] chips);
 
-            Assert.Equal(E_ChipType.Cannon, chips[3, 0].chipType);
+            Assert.Equal(E_ChipType.Revolver, chips[3, 0].chipType);
             Assert.False(grid.IsChipMatch(false));
             Assert.True(grid.IsAvailableStep(false));
 
@@ -45,19 +45,20 @@ namespace LigaPirata.Tests
             Swap(chips, 0, 0, 1, 0);
 
             Swap(chips, 3, 0, 3, 1);
-            Assert.Equal(new[] { new Pos2(1, 0), new Pos2(2, 0), new Pos2(3, 0) }, Assert.Single(grid.GetChipMatches(false)));
+            Assert.Equal(new[] { new Pos2(2, 1), new Pos2(3, 1), new Pos2(4, 1) }, Assert.Single(grid.GetChipMatches(false)));
             Swap(chips, 3, 0, 3, 1);
 
-            Swap(chips, 2, 0, 3, 0);
-            Assert.Equal(new[] { new Pos2(3, 0), new Pos2(3, 1), new Pos2(3, 2) }, Assert.Single(grid.GetChipMatches(false)));
+            Swap(chips, 1, 3, 2, 3);
+            Assert.Equal(new[] { new Pos2(1, 2), new Pos2(1, 3), new Pos2(1, 4) }, Assert.Single(grid.GetChipMatches(false)));
         }
 
+        // Seed 11: the first board dealt has no move, so the grid must deal again.
         [Fact]
         public void The_same_seed_deals_the_same_board_with_no_ready_line_but_a_move()
         {
-            Grid grid = NewGrid(7001, null, out ChipData[,] first);
+            Grid grid = NewGrid(11, null, out ChipData[,] first);
             var dealt = (ChipData[,])first.Clone();
-            NewGrid(7001, null, out ChipData[,] second);
+            NewGrid(11, null, out ChipData[,] second);
 
             Assert.Equal(dealt, second);
             Assert.False(grid.IsChipMatch(false));
