@@ -1,0 +1,222 @@
+// Issue 3: the start (Start scene as its file builds it, StartController) against the server stand-in started here, and
+// the NetworkController/Request error paths.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using Lanvedex;
+using Lanvedex.Network;
+using Lanvedex.Window;
+using StandIn.SignIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LigaPirata.Tests
+{
+    public class StartTests : FreshState, IDisposable
+    {
+        private readonly GameServer server = new GameServer();
+        private readonly List<string> steps = new List<string>();
+
+        public StartTests()
+        {
+            FreshSingletons();
+            SignInService.User = null;
+            Application.IsQuitRequested = false;
+            Application.LastOpenedUrl = null;
+            server.Start(0);
+            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
+            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
+        }
+
+        void IDisposable.Dispose()
+        {
+            server.Stop();
+            SignInService.User = null;
+            Dispose();
+        }
+
+        private static DataManager DM => Singleton<DataManager>.Instance;
+
+        private static void FreshSingletons()
+        {
+            foreach (var type in new[] { typeof(Singleton<DataManager>), typeof(Singleton<Localization>), typeof(Singleton<SocialHandler>) })
+                type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        // A new start of the program (the persistent folder stays).
+        private void Restart()
+        {
+            Engine.Reset();
+            FreshSingletons();
+            steps.Clear();
+            Engine.LoadScene(0);
+        }
+
+        // Runs frames until the condition holds, noting each preloader step shown.
+        private bool Run(Func<bool> until, int frames = 6000)
+        {
+            return Engine.RunUntil(() =>
+            {
+                var text = Ui.Find<Text>("PreloaderView/statusText")?.text;
+                if (!string.IsNullOrEmpty(text) && !steps.Contains(text))
+                    steps.Add(text);
+                return until();
+            }, frames);
+        }
+
+        private static bool InMenu() => SceneManager.GetActiveScene().name == "Menu";
+
+        // The view or window is open and its Start has run (its buttons listen).
+        private bool NicknameAsked() { return Shown(() => steps.LastOrDefault() == "Input user nickname"); }
+        private bool Shown<T>(string name) where T : Component { return Shown(() => Ui.Find<T>(name) != null); }
+
+        private bool Shown(Func<bool> condition)
+        {
+            bool shown = Run(condition);
+            Engine.Step();
+            return shown;
+        }
+
+        private void FirstStartAsGuest(string nickname)
+        {
+            Engine.LoadScene(0);
+            Assert.True(NicknameAsked());
+            Ui.Type("InputNicknameView/inputField", nickname);
+            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            Assert.True(Run(InMenu));
+        }
+
+        [Fact]
+        public void First_start_as_guest_asks_a_valid_nickname_loads_everything_and_enters_the_menu()
+        {
+            Engine.LoadScene(0);
+            Assert.True(NicknameAsked());
+            Ui.Type("InputNicknameView/inputField", "B");
+            Assert.False(Ui.Click("InputNicknameView/okButton"));
+            Ui.Type("InputNicknameView/inputField", "Bob_1");
+            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            Assert.True(Run(InMenu));
+
+            Assert.Equal("Bob_1", server.State.Users[DM.UserKey].nickname);
+            Assert.Equal(server.State.Users[DM.UserKey].alias, DM.UserInfo.Alias);
+            Assert.Single(server.State.Users[DM.UserKey].sessions);
+            Assert.Equal(new[] { "Receiving settings", "Receiving user key", "Create guest user", "Input user nickname" }, steps.Take(4));
+            Assert.Contains("Receiving skins", steps);
+            Assert.Contains("Download localization/english: 0.0%", steps);
+            Assert.Equal("Initialize purchasing", steps.Last());
+            Assert.True(DM.ChestTypes.Count > 0 && DM.DraftTypes.Count > 0 && DM.ShipTypes.Count > 0 && DM.SkinTypes.Count > 0);
+            Assert.True(DM.Ships.Count > 0 && DM.Products.Count > 0);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ShipTypesBody")));
+            Assert.Equal("Loading...", Ui.Find<Text>("ScenePreloaderWindow/preloaderView/text").text);
+        }
+
+        [Fact]
+        public void Second_start_uses_the_saved_key_and_the_cached_catalogs()
+        {
+            FirstStartAsGuest("Bob_2");
+            string key = DM.UserKey, alias = DM.UserInfo.Alias;
+            int users = server.State.Users.Count;
+
+            Restart();
+            Assert.True(Run(InMenu));
+
+            Assert.Equal(key, DM.UserKey);
+            Assert.Equal(alias, DM.UserInfo.Alias);
+            Assert.Equal(users, server.State.Users.Count);
+            Assert.DoesNotContain("Input user nickname", steps);
+            Assert.DoesNotContain("Receiving chests", steps);
+            Assert.True(DM.ChestTypes.Count > 0 && DM.ShipTypes.Count > 0);
+        }
+
+        [Fact]
+        public void Start_with_a_signed_in_user_takes_the_social_path_and_finds_the_account_again()
+        {
+            SignInService.User = new SignInUser("g1", "Anna", "anna@example.com");
+            Engine.LoadScene(0);
+            Assert.True(NicknameAsked());
+            Assert.Equal("Anna", Ui.Find<InputField>("InputNicknameView/inputField").text);
+            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            Assert.True(Run(InMenu));
+            var user = server.State.Users[DM.UserKey];
+            Assert.Equal(("g1", "Anna", "anna@example.com"), (user.social_user_id, user.nickname, user.email));
+            Assert.Contains("Receiving create user by social", steps);
+
+            Paths.PersistentDataPath = Path.Combine(Application.persistentDataPath, "other_device");
+            Restart();
+            Assert.True(Run(InMenu));
+            Assert.Equal(user.ukey, DM.UserKey);
+            Assert.Contains("Receiving get user by social", steps);
+            Assert.DoesNotContain("Input user nickname", steps);
+        }
+
+        [Fact]
+        public void Server_down_at_start_shows_the_error_with_a_countdown_and_repeat_goes_on()
+        {
+            server.Stop();
+            Engine.LoadScene(0);
+            Assert.True(Shown<ErrorWindow>("ErrorWindow"));
+            Assert.Equal("error_0", Ui.Find<Text>("ErrorWindow/messageText").text);
+            Assert.False(Ui.Click("ErrorWindow/okButton"));
+
+            server.Start(server.Port);
+            int frame = Engine.Frame;
+            Assert.True(Run(() => Ui.Click("ErrorWindow/okButton"), 400));
+            Assert.True(Engine.Frame - frame >= 4f / Engine.DeltaTime);
+            Assert.True(NicknameAsked());
+        }
+
+        [Fact]
+        public void Api_disabled_shows_the_system_message_and_the_start_stops()
+        {
+            server.Settings.ApiEnabled = false;
+            server.Settings.SystemMessage = "Closed for repairs";
+            Engine.LoadScene(0);
+            Assert.True(Shown<MessageWindow>("MessageWindow"));
+            Assert.Equal("Closed for repairs", Ui.Find<Text>("MessageWindow/messageText").text);
+            Assert.True(Ui.Click("MessageWindow/okButton"));
+            Assert.True(Application.IsQuitRequested);
+            Run(InMenu, 100);
+            Assert.Empty(server.State.IssuedKeys);
+            Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void A_newer_app_version_shows_the_update_error_and_the_start_stops()
+        {
+            server.Settings.AppVersion = "9.9.9";
+            Engine.LoadScene(0);
+            Assert.True(Shown<ErrorWindow>("ErrorWindow"));
+            Assert.True(Ui.Click("ErrorWindow/okButton"));
+            Assert.StartsWith("market://", Application.LastOpenedUrl);
+            Run(InMenu, 100);
+            Assert.Empty(server.State.IssuedKeys);
+        }
+
+        [Fact]
+        public void Request_without_an_answer_is_an_error_with_code_0()
+        {
+            server.Stop();
+            var request = NetworkController.Instance.GetSettings();
+            Assert.True(Engine.RunUntil(() => request.IsDone, 3000));
+            Assert.True(request.IsError);
+            Assert.Equal(0, request.ResponseCode);
+            Assert.Equal(0, request.GetResponse<Lanvedex.Network.Response.Body>().code);
+        }
+
+        [Fact]
+        public void Request_answered_with_a_server_code_is_an_error_with_that_code_and_message()
+        {
+            var request = NetworkController.Instance.GetUserInfo();
+            Assert.True(Engine.RunUntil(() => request.IsDone, 3000));
+            Assert.True(request.IsError);
+            Assert.Equal(401, request.ResponseCode);
+            Assert.Equal("Unknown user key", request.ResponseMessage);
+        }
+    }
+}
