@@ -1,6 +1,6 @@
 // The host example: does the engine's part. Starts the engine stand-in on the first scene (Start) with the game loaded,
 // runs frames in real time, prints the screen when it changes and the game's log, and reads commands on stdin:
-//   click NAME | type NAME TEXT | press NAME | release NAME | key Escape | wait SECONDS | screen | quit
+//   click NAME | type NAME TEXT | toggle NAME | press NAME | release NAME | key Escape | wait SECONDS | screen | quit
 // NAME may be a path tail (InputNicknameView/okButton). End of input quits. It holds no layout and no game logic.
 using System;
 using System.Collections.Concurrent;
@@ -38,6 +38,7 @@ public static class Program
                 {
                     case "click": done = Ui.Click(name); break;
                     case "type": done = Ui.Type(name, words.Length > 2 ? words[2] : ""); break;
+                    case "toggle": done = Ui.Toggle(name); break;
                     case "press": done = Ui.Press(name); break;
                     case "release": done = Ui.Release(name); break;
                     case "key": Ui.Key(name); break;

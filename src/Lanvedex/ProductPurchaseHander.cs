@@ -1,12 +1,14 @@
 using System;
+using System.Collections;
 using UnityEngine;
+using Lanvedex.Network;
 using Lanvedex.Window;
 
 namespace Lanvedex
 {
     /// <summary>
-    /// Покупка продукта магазина. Продукты за серебро и золото оплачивает сам клиент (DataManager.BuyProduct в onPurchased),
-    /// продукты за реальные деньги - только после оплаты через PurchaseHandler.
+    /// Покупка продукта магазина через сервер (он списывает серебро/золото и выдаёт товар; DataManager.BuyProduct в onPurchased),
+    /// продукты за реальные деньги - только после оплаты через PurchaseHandler, с её транзакцией как чеком.
     /// </summary>
     public class ProductPurchaseHander : SingletonMonoBehaviour<ProductPurchaseHander>
     {
@@ -27,7 +29,7 @@ namespace Lanvedex
         {
             if (product.CurrencyType != E_CurrencyType.Donate)
             {
-                onPurchased(product);
+                StartCoroutine(SendingBuyProduct(product, count, null, onPurchased));
                 return;
             }
 
@@ -45,10 +47,35 @@ namespace Lanvedex
                 loadingWindow.Hide();
 
                 if (isPurchased)
-                    onPurchased(product);
+                    StartCoroutine(SendingBuyProduct(product, count, PurchaseHandler.Instance.GetProduct(product.Id.ToString()).transactionID, onPurchased));
                 else
                     ShowError("error_purchase_failed");
             });
+        }
+
+        private IEnumerator SendingBuyProduct(Product product, int count, string receipt, Action<Product> onPurchased)
+        {
+            LoadingWindow loadingWindow = WindowManager.Instance.LoadWindow<LoadingWindow>();
+            loadingWindow.Show();
+
+            Request request = NetworkController.Instance.BuyProduct(product.Id, count, receipt);
+            while (!request.IsDone)
+                yield return null;
+
+            loadingWindow.Hide();
+
+            if (request.IsError)
+            {
+                ErrorWindow errorWindow = WindowManager.Instance.LoadWindow<ErrorWindow>();
+                errorWindow.onCloseButtonClicked += () =>
+                {
+                    errorWindow.Hide(false);
+                };
+                errorWindow.Show(request.ResponseCode, request.ResponseMessage);
+                yield break;
+            }
+
+            onPurchased(product);
         }
 
         private void ShowError(string messageKey)

@@ -1,7 +1,9 @@
 // Test helper: each test starts on a fresh engine stand-in and a fresh PlayerPrefs folder; server bodies are read from JSON
-// as Request.GetResponse<T> reads them (Newtonsoft).
+// as Request.GetResponse<T> reads them (Newtonsoft); FreshSingletons starts the game's plain singletons again.
 using System;
 using System.IO;
+using System.Reflection;
+using Lanvedex;
 using Newtonsoft.Json;
 using UnityEngine.StandIn;
 using Xunit;
@@ -29,5 +31,12 @@ namespace LigaPirata.Tests
         }
 
         protected static T Body<T>(string json) { return JsonConvert.DeserializeObject<T>(json); }
+
+        // A new program: the game's plain singletons (not MonoBehaviours) start again.
+        protected static void FreshSingletons()
+        {
+            foreach (var type in new[] { typeof(Singleton<DataManager>), typeof(Singleton<Localization>), typeof(Singleton<SocialHandler>) })
+                type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Lanvedex;
 using Lanvedex.Game;
 using UnityEngine;
@@ -63,6 +64,27 @@ namespace LigaPirata.Tests
             Assert.Equal(dealt, second);
             Assert.False(grid.IsChipMatch(false));
             Assert.True(grid.IsAvailableStep(false));
+        }
+
+        // A board with no two equal neighbours (types 2,3,5,6) and no move; then lines drawn on it as the code finds them:
+        // rows (bottom up) before columns, an L or a T as one row and one column that share the corner chip.
+        [Fact]
+        public void Lines_of_four_and_five_and_L_and_T_shapes_are_found_as_rows_and_columns_and_a_board_without_a_move_has_no_step()
+        {
+            Grid grid = NewGrid(3, null, out ChipData[,] chips);
+            for (int c = 0; c < 5; c++)
+                for (int r = 0; r < 5; r++)
+                    chips[c, r].chipType = new[] { E_ChipType.Revolver, E_ChipType.Bomb, E_ChipType.Blades, E_ChipType.Shield }[(c + 2 * r) % 4];
+            Assert.False(grid.IsChipMatch(false));
+            Assert.False(grid.IsAvailableStep(false));
+            chips[0, 0].chipType = chips[1, 0].chipType = chips[3, 0].chipType;
+            Assert.Equal(new[] { new Pos2(0, 0), new Pos2(1, 0), new Pos2(3, 0) }, grid.GetPossibleChipMatch(false));
+
+            foreach (var (c, r, type) in new[] { (0, 0, 0), (1, 0, 0), (2, 0, 0), (3, 0, 0), (4, 0, 0), (4, 1, 1), (4, 2, 1), (4, 3, 1), (4, 4, 1),
+                (0, 4, 4), (1, 4, 4), (2, 4, 4), (0, 3, 4), (0, 2, 4), (1, 3, 7), (2, 3, 7), (3, 3, 7), (2, 1, 7), (2, 2, 7) })
+                chips[c, r].chipType = (E_ChipType)type;
+            var lines = grid.GetChipMatches(false).Select(line => string.Join(" ", line.Select(p => p.x + "," + p.y))).ToList();
+            Assert.Equal(new[] { "0,0 1,0 2,0 3,0 4,0", "1,3 2,3 3,3", "0,4 1,4 2,4", "0,2 0,3 0,4", "2,1 2,2 2,3", "4,1 4,2 4,3 4,4" }, lines);
         }
     }
 }

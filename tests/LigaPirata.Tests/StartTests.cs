@@ -43,12 +43,6 @@ namespace LigaPirata.Tests
 
         private static DataManager DM => Singleton<DataManager>.Instance;
 
-        private static void FreshSingletons()
-        {
-            foreach (var type in new[] { typeof(Singleton<DataManager>), typeof(Singleton<Localization>), typeof(Singleton<SocialHandler>) })
-                type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-
         // A new start of the program (the persistent folder stays).
         private void Restart()
         {

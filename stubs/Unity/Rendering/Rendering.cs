@@ -77,7 +77,8 @@ namespace UnityEngine
         public float time { get; set; }
         public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
 
-        public void Play() { isPlaying = clip != null; }
+        // Clips are blank placeholders without length: a clip played once ends at once, a looping one plays on.
+        public void Play() { isPlaying = clip != null && loop; }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; time = 0f; }
         public void PlayOneShot(AudioClip clip) { }

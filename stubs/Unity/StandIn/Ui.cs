@@ -1,5 +1,6 @@
 // The stand-in's own UI driver (not Unity's), for the host and the tests: find active objects by name or path tail
-// ("InputNicknameView/okButton"; "X" also matches a copy named "X(Clone)"; of several, the one drawn last = topmost),
+// ("InputNicknameView/okButton"; "X" also matches a copy named "X(Clone)"; of several, the one drawn last = topmost, or
+// with "#N" the N-th in drawing order: "ProductItemView/button#2"),
 // act on them as a user would (a click on a Button that is not interactable does nothing, as in Unity), and list the screen.
 using System;
 using System.Collections.Generic;
@@ -13,6 +14,9 @@ namespace UnityEngine.StandIn
     {
         public static List<GameObject> FindAll(string path)
         {
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
+                return FindAll(path.Substring(0, hash)).Skip(n - 1).Take(1).ToList();
             string[] names = path.Trim('/').Split('/');
             return Runtime.ActiveObjects().Where(go => go.PathEndsWith(names, true)).ToList();
         }
@@ -61,7 +65,7 @@ namespace UnityEngine.StandIn
         // A key released during the next frame, by KeyCode name ("Escape").
         public static void Key(string keyName) { Input.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), keyName, true)); }
 
-        // What is on screen: open windows and pages, active texts, input fields, toggles, interactable buttons.
+        // What is on screen: open windows and pages, active texts, input fields, toggles, interactable buttons, audible audio.
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder("scene " + Scenes.active + "\n");
@@ -82,6 +86,8 @@ namespace UnityEngine.StandIn
                         sb.Append("toggle ").Append(label).Append(toggle.isOn ? ": on" : ": off").Append('\n');
                     else if (c is Button button && button.interactable)
                         sb.Append("button ").Append(label).Append('\n');
+                    else if (c is AudioSource audio && audio.isPlaying && !audio.mute)
+                        sb.Append("audio ").Append(label).Append(": ").Append(audio.clip.name).Append('\n');
                 }
             }
             return sb.ToString();

@@ -34,7 +34,11 @@ namespace Lanvedex
                 this.audioSources[i] = gameObject.AddComponent<AudioSource>();
             }
 
-            this.audioVolumes = new float[(int)E_AudioChanel.Count];
+            this.audioVolumes = new float[] { 1f, 1f, 1f };
+
+            SetMute(E_AudioChanel.Sound, AppSettings.SoundMute);
+            SetMute(E_AudioChanel.Music, AppSettings.MusicMute);
+            SetMute(E_AudioChanel.Voice, AppSettings.VoiceMute);
         }
 
         public void SetMute(E_AudioChanel audioChanel, bool value)

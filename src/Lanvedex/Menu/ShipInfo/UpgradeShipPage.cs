@@ -203,7 +203,7 @@ namespace Lanvedex.Menu
         private void draftsButton_OnClick()
         {
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySound("Sounds/Click2");
-            onDraftsButtonClicked?.Invoke(currShip.DraftTypeId, upgradePriceView.IsDraftDeficiency ? currShip.PriceUpgradeDraft - Singleton<DataManager>.Instance.Drafts[currShip.DraftTypeId].Count : 1);
+            onDraftsButtonClicked?.Invoke(currShip.DraftTypeId, upgradePriceView.IsDraftDeficiency ? (currShip.IsCreated ? currShip.PriceUpgradeDraft : currShip.PriceCreateDraft) - Singleton<DataManager>.Instance.Drafts[currShip.DraftTypeId].Count : 1);
         }
 
         public Action<int, int> onDraftsButtonClicked = default;

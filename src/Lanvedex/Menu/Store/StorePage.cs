@@ -159,7 +159,7 @@ namespace Lanvedex.Menu
             var product = Singleton<DataManager>.Instance.Products[key];
             if (product.CurrencyType == E_CurrencyType.Donate)
                 BuyProduct(product, 1);
-            else if (Singleton<DataManager>.Instance.Silver / (int)product.Price > 1)
+            else if ((product.CurrencyType == E_CurrencyType.Gold ? Singleton<DataManager>.Instance.Gold : Singleton<DataManager>.Instance.Silver) / (int)product.Price > 1)
             {
                 var selectCountWindow = SingletonMonoBehaviour<WindowManager>.Instance.LoadWindow<SelectCountWindow>();
                 selectCountWindow.onCloseButtonClicked += () => { selectCountWindow.Hide(true); };

@@ -294,6 +294,7 @@ namespace Lanvedex.Game
                     }
             }
 
+            SingletonMonoBehaviour<StatisticsManager>.Instance.AddMatchResult(match.PlayerRoundResult.PlayerStatus);
             EndMatch();
         }
 

@@ -55,7 +55,7 @@ namespace Lanvedex.Window
             titleText.text = Localization.Instance.Get("window_select_count_title_" + (int)product.ReceivedItems[0].Type);
             receivedItemView.Init(product.ReceivedItems[0]);
             countMin = 1;
-            countMax = DataManager.Instance.Silver / (int)product.Price;
+            countMax = (product.CurrencyType == E_CurrencyType.Gold ? DataManager.Instance.Gold : DataManager.Instance.Silver) / (int)product.Price;
             SetCount(countMin);
         }
 

@@ -1,0 +1,264 @@
+// Issue 6: a PvP match in the Game scene as its file builds it, against the server stand-in's bot (started here): the
+// match is created as SearchOpponentPage does it, then rounds on the board (input through the stand-in), the battles,
+// the match end and the way back to the Menu.
+using System;
+using System.Linq;
+using GameServerStandIn;
+using Lanvedex;
+using Lanvedex.Game;
+using Lanvedex.Network;
+using Lanvedex.Network.Response;
+using StandIn.SignIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LigaPirata.Tests
+{
+    public class GameTests : FreshState, IDisposable
+    {
+        private readonly GameServer server = new GameServer();
+        private int matchId;
+
+        public GameTests()
+        {
+            FreshSingletons();
+            SignInService.User = null;
+            server.Start(0);
+            UnityEngine.Debug.onLog += t => System.IO.File.AppendAllText("/tmp/g6.log", Engine.Frame + " " + t + "\n"); //DBG
+            server.State.Random = new System.Random(6);
+            server.Settings.OpponentPolls = 0;
+            server.Settings.BotRoundSeconds = 0;
+            server.Settings.EventEnabled = false;
+            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
+            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
+        }
+
+        void IDisposable.Dispose()
+        {
+            server.Stop();
+            Dispose();
+        }
+
+        private static DataManager DM => Singleton<DataManager>.Instance;
+        private static GameProcess Process => Ui.Find<GameProcess>("GameProcess");
+        private static Grid Board => Ui.Find<Grid>("GameProcess/grid");
+        private MatchState ServerMatch => server.State.Users[DM.UserKey].Match(matchId);
+        private static string Text(string path) => Ui.Find<Text>(path)?.text;
+
+        private static T Get<T>(Request request) where T : Body
+        {
+            Assert.True(Engine.RunUntil(() => request.IsDone, 3000));
+            Assert.False(request.IsError);
+            return request.GetResponse<T>();
+        }
+
+        // A guest start into the Menu; what the Menu fetches on entry; the PvP match made as SearchOpponentPage makes it.
+        private void StartMatch(int seed)
+        {
+            Engine.LoadScene(0);
+            Assert.True(Engine.RunUntil(() => Text("PreloaderView/statusText") == "Input user nickname", 3000));
+            Engine.Step(2);
+            Ui.Type("InputNicknameView/inputField", "Bob_6");
+            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 6000));
+            DM.SetSeason(Get<SeasonBody>(NetworkController.Instance.GetSeasonCurrent()).data.season.ToSeason());
+            var quests = Get<DailyQuestsBody>(NetworkController.Instance.GetDailyQuests()).data;
+            DM.SetDailyQuests(quests.daily_quests.ToDailyQuests(), quests.change_available);
+            AdsController.Instance.LoadRewardVideo("ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX");
+
+            matchId = Get<MatchNewBody>(NetworkController.Instance.NewMatch()).data.match_id;
+            var opponent = Get<MatchOpponentBody>(NetworkController.Instance.GetMatchOpponent(matchId)).data.opponent.ToPlayerInfo();
+            var ship = DM.CurrShip;
+            DM.CreateMatch(matchId, new PlayerInfo(DM.UserInfo.Nickname, DM.UserInfo.IsLegendAchievement, DM.Season.Rank, ship.Key, ship.Level, ship.CurrSkin.TypeId), opponent);
+            UnityEngine.Random.InitState(seed);
+            SceneController.Instance.LoadScene(E_SceneBuildIndex.Game);
+            Assert.True(Engine.RunUntil(() => Process != null && Process.IsPlay, 3000));
+        }
+
+        // A neighbour swap of two plain chips that lines up three (or, makesLine false, that lines up nothing).
+        private static (Pos2, Pos2) FindSwap(bool makesLine)
+        {
+            var t = new E_ChipType[8, 8];
+            for (int c = 0; c < 8; c++)
+                for (int r = 0; r < 8; r++)
+                    t[c, r] = Board.GetChip(c, r)?.ChipType ?? E_ChipType.None;
+            for (int c = 0; c < 8; c++)
+                for (int r = 0; r < 8; r++)
+                    foreach (var (c2, r2) in new[] { (c + 1, r), (c, r + 1) })
+                    {
+                        if (c2 > 7 || r2 > 7 || t[c, r] >= E_ChipType.Parrot || t[c2, r2] >= E_ChipType.Parrot || t[c, r] == t[c2, r2])
+                            continue;
+                        (t[c, r], t[c2, r2]) = (t[c2, r2], t[c, r]);
+                        bool line = HasLine(t);
+                        (t[c, r], t[c2, r2]) = (t[c2, r2], t[c, r]);
+                        if (line == makesLine)
+                            return (new Pos2(c, r), new Pos2(c2, r2));
+                    }
+            throw new InvalidOperationException("no such swap");
+        }
+
+        private static bool HasLine(E_ChipType[,] t)
+        {
+            for (int c = 0; c < 8; c++)
+                for (int r = 0; r < 8; r++)
+                    if ((c < 6 && t[c + 1, r] == t[c, r] && t[c + 2, r] == t[c, r]) || (r < 6 && t[c, r + 1] == t[c, r] && t[c, r + 2] == t[c, r]))
+                        return true;
+            return false;
+        }
+
+        private static string Cell(Pos2 pos) => $"Cell {pos.x}-{pos.y}";
+
+        // Press one chip, move onto the other while pressed, release; then wait until the board is still.
+        private static void Swap(Pos2 from, Pos2 to)
+        {
+            Ui.Press(Cell(from));
+            Engine.Step();
+            Ui.Press(Cell(to));
+            Engine.Step();
+            Ui.Release(Cell(to));
+            Engine.Step(2);
+            Engine.RunUntil(() => Process.IsAllChipsStopped || !Process.IsPlay, 600);
+        }
+
+        private static void PlayRound(bool swaps)
+        {
+            while (swaps && Process.IsPlay)
+            {
+                var (from, to) = FindSwap(true);
+                Swap(from, to);
+            }
+            Assert.True(Engine.RunUntil(() => !Process.IsPlay, 3000));
+        }
+
+        [Fact]
+        public void A_round_swaps_chips_scores_collects_a_buff_spends_boosts_and_ends_when_the_time_is_up()
+        {
+            StartMatch(16);   // this seed deals an octopus buff chip on the first board
+            Round round = Process.Round;
+            Assert.Equal(1, (int)round.Number);
+            Assert.Equal("1", Text("GameInterface/roundText"));
+            Engine.Step(31);
+            Assert.True(int.Parse(Text("GameInterface/timerText")) < 30);
+
+            var (a, b) = FindSwap(false);
+            Chip chipA = Board.GetChip(a), chipB = Board.GetChip(b);
+            Swap(a, b);
+            Assert.Same(chipA, Board.GetChip(a));
+            Assert.Same(chipB, Board.GetChip(b));
+            Assert.Equal((0, 0), ((int)round.Attack, (int)round.Defense));
+
+            (a, b) = FindSwap(true);
+            E_ChipType moved = Board.GetChip(a).ChipType, other = Board.GetChip(b).ChipType;
+            Swap(a, b);
+            Assert.True((int)round.Attack + (int)round.Defense >= 3);
+            Assert.Equal(((int)round.Attack).ToString(), Text("PlayerView/attackText"));
+            Assert.Equal(((int)round.Defense).ToString(), Text("PlayerView/defenseText"));
+
+            var buff = Enumerable.Range(0, 64).Select(i => new Pos2(i % 8, i / 8)).First(p => Board.GetChip(p).ChipType == E_ChipType.OctopusBuff);
+            E_ChipType buffType = Board.GetChip(buff).ChipType;
+            Ui.Press(Cell(buff));
+            Engine.Step();
+            Ui.Release(Cell(buff));
+            Engine.Step();
+            Assert.True(round.IsBuffCollected(buffType));
+
+            Engine.RunUntil(() => Process.IsAllChipsStopped, 600);
+            Chip first = Board.GetChip(0, 0);
+            Assert.True(Ui.Click("shuffleBoostButton"));
+            Assert.True(Ui.Click("hintBoostButton"));
+            Engine.Step();
+            Assert.False(Ui.Click("shuffleBoostButton"));
+            Assert.Equal((2, 2, 3), (DM.ShuffleBoost, DM.HintBoost, DM.CatchBoost));
+            Assert.Equal("2", Text("GameInterface/shuffleBoostText"));
+            Assert.True(Engine.RunUntil(() => Process.IsAllChipsStopped && Board.GetChip(0, 0) != first, 600));
+            Assert.True(Board.IsAvailableStep());
+
+            PlayRound(false);
+            Assert.True(Engine.RunUntil(() => Text("WaitOpponentFlyPanel/Text") == "Waiting for the opponent...", 600));
+            Assert.True(Engine.RunUntil(() => ServerMatch.rounds.ContainsKey(1), 600));
+            var sent = ServerMatch.rounds[1];
+            Assert.Equal(((int)round.Attack, (int)round.Defense, 1, 1), (sent.attack, sent.defense, sent.shuffleUsed, sent.hintUsed));
+            Assert.True(sent.octopus);
+            Assert.Equal(2, server.State.Users[DM.UserKey].resources.boost_shuffle);
+        }
+
+        // Plays rounds (swapping whenever a line can be made, or not at all) until the window of the match end shows.
+        private static void PlayMatch(bool swaps, string window)
+        {
+            Assert.True(Engine.RunUntil(() =>
+            {
+                if (Process != null && Process.IsPlay)
+                    PlayRound(swaps);
+                return Ui.Find(window) != null;
+            }, 20000));
+        }
+
+        [Fact]
+        public void The_round_result_waits_for_the_bot_shows_the_battle_with_its_numbers_and_sets_the_next_round()
+        {
+            StartMatch(1);
+            PlayRound(false);
+            Assert.True(Engine.RunUntil(() => Text("FightFlyPanel/Text") == "Fight!", 900));
+            Match match = DM.Match;
+            PlayerRoundResult player = match.PlayerRoundResult, opponent = match.OpponentRoundResult;
+            Assert.Equal(E_MatchStatus.Started, match.MatchStatus);
+            Assert.Equal((ServerMatch.userHp, ServerMatch.botHp), (player.HpLeft, opponent.HpLeft));
+            Assert.True(player.HpLeft < player.Hp);
+            Assert.True(Engine.RunUntil(() => Text("PlayerView/BattleTextFly") == "Ship bonus!", 300));
+
+            Assert.True(Engine.RunUntil(() => Process.IsPlay, 3000));
+            Assert.Equal(player.HpLeft.ToString(), Text("PlayerHpBar/text"));
+            Assert.Equal(opponent.HpLeft.ToString(), Text("OpponentHpBar/text"));
+            Round round = Process.Round;
+            Assert.Equal(2, (int)round.Number);
+            Assert.Equal("2", Text("GameInterface/roundText"));
+            Assert.Equal(opponent.IsOctopusBuff, round.IsDebuffContains(E_ChipType.OctopusBuff));
+            Assert.Equal(opponent.IsParrotBuff, round.IsDebuffContains(E_ChipType.ParrotBuff));
+        }
+
+        [Fact]
+        public void A_won_match_shows_the_rank_and_the_silver_an_ad_doubles_it_and_the_menu_follows()
+        {
+            StartMatch(1);
+            PlayMatch(true, "WinWindow");
+            Assert.Equal((MatchStatus.Ended, PlayerStatus.Won), (ServerMatch.status, ServerMatch.userStatus));
+            Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/watchAdsButton") != null, 600));
+            Assert.Equal("50", Text("rewardButton/rewardButtonText"));
+            Assert.Equal("Rank 25", Text("RankAnimationView/titleText"));
+            Assert.Equal(1, server.State.Users[DM.UserKey].stars);
+
+            Assert.True(Ui.Click("Buttons/watchAdsButton"));
+            Assert.True(Engine.RunUntil(() => Ui.Find("RewardWindow/okButton") != null, 600));
+            Engine.Step();
+            Assert.Equal("Double reward!", Text("RewardWindow/titleText"));
+            Assert.Equal("100", Text("receivedItemView/countText"));
+            Assert.True(ServerMatch.doubled);
+            Assert.True(Ui.Click("RewardWindow/okButton"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600));
+
+            Assert.Null(DM.Match);
+            Assert.Equal(500 + 2 * 50, DM.Silver);
+            Assert.Equal((1, 0), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
+            var quests = server.State.Users[DM.UserKey].dailyQuests;
+            Assert.All(DM.DailyQuests.Values, q => Assert.Equal(Math.Min(q.CurrentValue, q.TaskValue), quests.Single(s => s.id == q.Id).current_value));
+            Assert.Contains(DM.DailyQuests.Values, q => q.CurrentValue > 0);
+        }
+
+        [Fact]
+        public void A_lost_match_shows_the_loss_window_keeps_the_low_rank_and_counts_the_loss()
+        {
+            StartMatch(1);
+            PlayMatch(false, "LossWindow");
+            Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/closeButton") != null, 600));
+            Assert.Equal("Defeat", Text("LossWindow/titleText"));
+            Assert.Equal("Your rank is safe: no star lost.", Text("LossWindow/messageText"));
+            Assert.True(Ui.Click("Buttons/closeButton"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600));
+            Assert.Equal(500 + 10, DM.Silver);
+            Assert.Equal((0, 1), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
+        }
+    }
+}

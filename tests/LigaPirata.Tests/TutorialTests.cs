@@ -1,0 +1,282 @@
+// Issue 8: the tutorials through TutorialController (on the Start scene's persistent Managers) and the TutorialProcess
+// prefab, against the server stand-in started here; the rules of TutorialSettings and of the step order.
+using System;
+using System.Linq;
+using GameServerStandIn;
+using Lanvedex;
+using Lanvedex.Game;
+using Lanvedex.Menu;
+using Lanvedex.Tutorial;
+using Lanvedex.Window;
+using StandIn.SignIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LigaPirata.Tests
+{
+    public class TutorialTests : FreshState, IDisposable
+    {
+        private readonly GameServer server = new GameServer();
+
+        public TutorialTests()
+        {
+            FreshSingletons();
+            SignInService.User = null;
+            InputHandler.Enabled = true;
+            typeof(ComboBannerWindow).GetProperty("IsShowed").SetValue(null, false);
+            server.Start(0);
+            server.Settings.OpponentPolls = 0;
+            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
+            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
+        }
+
+        void IDisposable.Dispose()
+        {
+            server.Stop();
+            Dispose();
+            InputHandler.Enabled = true;
+        }
+
+        private static DataManager DM => Singleton<DataManager>.Instance;
+        private GameServerStandIn.TutorialSettings ServerSettings => server.State.Users[DM.UserKey].tutorial_settings;
+        private static string Text(string path) => Ui.Find<Text>(path)?.text;
+        private static string L(string key) => Localization.Instance.Get(key);
+        private static void Click(string path) { Assert.True(Ui.Click(path), path); }
+
+        private static bool Until(Func<bool> condition, int frames = 3000)
+        {
+            bool held = Engine.RunUntil(condition, frames);
+            Engine.Step(2);
+            return held;
+        }
+
+        // A guest's first start up to the Menu.
+        private static void FirstStart()
+        {
+            Engine.LoadScene(0);
+            Assert.True(Until(() => Text("PreloaderView/statusText") == "Input user nickname"));
+            Ui.Type("InputNicknameView/inputField", "Tom_8");
+            Click("InputNicknameView/okButton");
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Menu", 6000));
+        }
+
+        // A start of a player the server knows (the device keeps the key) with these tutorial settings, on to the Menu.
+        private GameServerStandIn.User KnownStart(bool isUpgadeShip, bool isChestWithSkin, int chests = 1)
+        {
+            var user = server.State.CreateUser(server.State.NewKey());
+            user.nickname = "Tom_8";
+            user.tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = (int)E_TutorialStatus.Skipped, is_end_help_newbie = true, is_upgade_ship = isUpgadeShip, is_chest_with_skin = isChestWithSkin };
+            user.chests[1] = chests;
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("user_key", user.ukey);
+            Engine.LoadScene(0);
+            Assert.True(Until(() => Ui.Find("ComboBannerWindow/closeButton") != null, 6000));
+            Click("ComboBannerWindow/closeButton");
+            return user;
+        }
+
+        // The captain says the step's line (a blank voice clip: it ends after the show) and goes.
+        private static void Speaks(E_StepType step)
+        {
+            Assert.True(Until(() => Text("Character/MessageText") == L("tutorial_step_" + (int)step)), step.ToString());
+            Assert.True(Until(() => Ui.Find("Character") == null));
+        }
+
+        // The step's cloud shows its hint; the player taps the blackout to go on.
+        private static void Taps(E_StepType step)
+        {
+            Assert.True(Until(() => Text("Cloud/Text") == L("tutorial_step_clode_" + (int)step)), step.ToString());
+            Click("BlockoutButton");
+        }
+
+        // Without the player's action the step does not go on (the round time stands still).
+        private static void Waits()
+        {
+            Assert.False(Until(() => Ui.Find("Character") != null, 150));
+            Assert.True(Ui.Find<GameProcess>("GameProcess").IsTimePause);
+        }
+
+        private static void Swap(int x1, int y1, int x2, int y2)
+        {
+            Assert.True(Ui.Press($"Cell {x1}-{y1}"));
+            Engine.Step();
+            Assert.True(Ui.Press($"Cell {x2}-{y2}"));
+            Engine.Step();
+            Ui.Release($"Cell {x2}-{y2}");
+            Engine.Step();
+        }
+
+        [Fact]
+        public void Main_tutorial_leads_the_tutorial_match_step_by_step_to_the_win_then_Completed_and_newbie_help()
+        {
+            FirstStart();
+            Speaks(E_StepType.WaitShowHomePage_ClickBattleOrSkipButton);
+            Assert.True(Until(() => Ui.Find("MessageWindow/okButton") != null));
+            Click("MessageWindow/okButton");
+            Assert.True(Until(() => Ui.Find("TutorialProcess/Pointer") != null));
+            Click("HomePage/AttackButton");
+            Assert.Equal(E_MatchType.Tutorial, DM.Match.MatchType);
+
+            Speaks(E_StepType.WaitStartRound_Collect3BladeChips);
+            Waits();
+            Assert.Null(Ui.Find("Cell 0-0"));
+            Swap(5, 4, 6, 4);
+            Speaks(E_StepType.WaitStopAllChips_ShowAttackCounter);
+            Taps(E_StepType.WaitStopAllChips_ShowAttackCounter);
+            Speaks(E_StepType.Collect4CannonChips);
+            Swap(4, 3, 4, 4);
+            Speaks(E_StepType.WaitStopAllChips_Collect3ShielChips);
+            Swap(3, 3, 4, 3);
+            Speaks(E_StepType.WaitStopAllChips_ShowLakyChip);
+            Taps(E_StepType.WaitStopAllChips_ShowLakyChip);
+            Speaks(E_StepType.WaitEndRound);
+            Speaks(E_StepType.SpeakBattleInfo);
+            Speaks(E_StepType.WaitEndBattle);
+            Speaks(E_StepType.WaitStartRound_UseCleanBoost);
+            Waits();
+            Click("GameInterface/cleanBoostButton");
+            Speaks(E_StepType.UseCatchBoost);
+            Click("GameInterface/catchBoostButton");
+            Speaks(E_StepType.SpeakOtherBoosts_ShowHintBoost);
+            Taps(E_StepType.SpeakOtherBoosts_ShowHintBoost);
+            Taps(E_StepType.ShowShuffleBoost);
+            // The rounds play on (the bot still floats: the captain urges on) until the win.
+            while (Until(() => Text("Character/MessageText") is string t && (t == L("tutorial_step_16") || t == L("tutorial_step_17")), 6000)
+                && Text("Character/MessageText") == L("tutorial_step_16"))
+                Speaks(E_StepType.NotWinCondition);
+            Speaks(E_StepType.WinCondition);
+            Assert.NotNull(Ui.Find("WinWindow"));
+            Assert.True(Until(() => Ui.Click("WinWindow/Buttons/menuButton")));
+            Speaks(E_StepType.WaitEndMainTuorial_SpeakHelpNewbie);
+            Assert.NotNull(Ui.Find("Canvas/HomePage"));
+            Assert.True(Until(() => ServerSettings.main_status == (int)E_TutorialStatus.Completed));
+            Assert.True(InputHandler.Enabled);
+        }
+
+        [Fact]
+        public void After_two_lost_matches_the_upgrade_ship_tutorial_points_at_gallery_info_and_upgrade()
+        {
+            StatisticsManager.Instance.AddMatchResult(E_PlayerStatus.Lost);
+            StatisticsManager.Instance.AddMatchResult(E_PlayerStatus.Lost);
+            var user = KnownStart(false, true);
+            Speaks(E_StepType.WaitLossMatch_ClickGallaryShips);
+            Assert.True(Until(() => Ui.Find("TutorialProcess/Pointer") != null));
+            Click("HomePage/GallaryShipsButton");
+            Assert.True(Until(() => Ui.Find("GallaryShipsPage/ScrollView") != null && Ui.Find("PagePreloaderWindow") == null));
+            Assert.False(Ui.Find<ScrollRect>("GallaryShipsPage/ScrollView").enabled);
+            Click("ShipItemView/infoButton#1");
+            Assert.True(Until(() => Ui.Find("ShipInfoPage/UpgradeShipButton") != null && Ui.Find("PagePreloaderWindow") == null));
+            Assert.False(user.tutorial_settings.is_upgade_ship);
+            Click("ShipInfoPage/UpgradeShipButton");
+            Assert.True(Until(() => user.tutorial_settings.is_upgade_ship));
+            Assert.Equal(E_TutorialStatus.Skipped, (E_TutorialStatus)user.tutorial_settings.main_status);
+            Assert.True(InputHandler.Enabled);
+            Assert.Null(Ui.Find("TutorialProcess/Pointer"));
+        }
+
+        // Drags the first chest onto the open area, as the player does; returns whether the captain then speaks.
+        private static bool OpenChestAndListen()
+        {
+            foreach (var (y, pressed) in new[] { (-450, true), (250, true), (250, false) })
+            {
+                Engine.SetMouse(new Vector3(0, y, 0), pressed);
+                Engine.Step();
+            }
+            Assert.True(Until(() => Ui.Find("OpenChestWindow/skipButton") != null));
+            bool speaks = Until(() => Text("Character/MessageText") == L("tutorial_step_24"), 300);
+            Assert.True(Until(() => Ui.Find("Character") == null));
+            Click("OpenChestWindow/skipButton");
+            Assert.True(Until(() => Ui.Find("OpenChestWindow/closeButton") != null));
+            Click("OpenChestWindow/closeButton");
+            Assert.True(Until(() => Ui.Find("OpenChestWindow") == null));
+            return speaks;
+        }
+
+        [Fact]
+        public void Opening_a_chest_whose_first_item_is_a_skin_gives_the_skin_speech_once()
+        {
+            var drops = server.State.Catalog.ChestType(1).drops;
+            var skins = drops.Where(d => d.type == ReceivedItemType.Skin).ToList();
+            drops.RemoveAll(skins.Contains);
+            var user = KnownStart(true, false, 3);
+            typeof(MenuController).GetMethod("ShowGallaryChestsPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Ui.Find<MenuController>("MenuController"), null);
+            Assert.True(Until(() => Ui.Find("ChestItemView") != null && Ui.Find("PagePreloaderWindow") == null));
+
+            Assert.False(OpenChestAndListen());
+            Assert.False(user.tutorial_settings.is_chest_with_skin);
+            skins.ForEach(d => d.weight = 1000);
+            drops.InsertRange(0, skins);
+            Assert.True(OpenChestAndListen());
+            Assert.True(Until(() => user.tutorial_settings.is_chest_with_skin));
+            Assert.False(OpenChestAndListen());
+            Assert.True(InputHandler.Enabled);
+        }
+
+        [Fact]
+        public void Skip_at_the_question_is_Skipped_on_the_server_then_the_newbie_help_speaks_and_no_tutorial_match()
+        {
+            FirstStart();
+            Speaks(E_StepType.WaitShowHomePage_ClickBattleOrSkipButton);
+            Assert.False(InputHandler.Enabled);
+            Assert.True(Until(() => Text("MessageWindow/messageText") == L("window_confirm_tutorial_skip")));
+            Click("MessageWindow/cancelButton");
+            Speaks(E_StepType.WaitEndMainTuorial_SpeakHelpNewbie);
+            Assert.True(Until(() => ServerSettings.main_status == (int)E_TutorialStatus.Skipped));
+            Assert.Equal(E_TutorialStatus.Skipped, DM.UserInfo.TutorialSettings.MainStatus);
+            Assert.True(InputHandler.Enabled);
+            Assert.NotNull(DM.FreeChestInfo);
+
+            Click("HomePage/AttackButton");
+            Assert.True(Until(() => Ui.Find("Canvas/SearchOpponentPage") != null));
+            Assert.NotEqual(E_MatchType.Tutorial, DM.Match?.MatchType);
+        }
+        [Theory]
+        [InlineData(E_TutorialStatus.Skipped, true, true, true, true)]
+        [InlineData(E_TutorialStatus.Completed, true, true, true, true)]
+        [InlineData(E_TutorialStatus.In_Game_Help_Free, true, true, true, false)]
+        [InlineData(E_TutorialStatus.Completed, false, true, true, false)]
+        [InlineData(E_TutorialStatus.Completed, true, false, true, false)]
+        [InlineData(E_TutorialStatus.Completed, true, true, false, false)]
+        public void All_completed_needs_every_part_done_and_the_main_status_not_in_game_help(E_TutorialStatus main, bool help, bool upgrade, bool chest, bool all)
+        {
+            var settings = new Lanvedex.TutorialSettings(main, help, upgrade, chest);
+            Assert.Equal(all, settings.IsAllCompleted);
+            var sent = settings.ToTutorialSettings().ToTutorialSettings();
+            Assert.Equal((main, help, upgrade, chest), (sent.MainStatus, sent.IsEndHelpNewbie, sent.IsUpgadeShip, sent.IsChestWithSkin));
+        }
+
+        [Fact]
+        public void A_player_with_every_tutorial_done_gets_no_tutorial_process()
+        {
+            KnownStart(true, true);
+            Assert.False(Ui.Find<TutorialController>("Managers").enabled);
+            Assert.Null(Ui.Find("TutorialProcess"));
+            Assert.True(InputHandler.Enabled);
+        }
+
+        // The step numbers name the captain's lines, the clouds' hints and the StepParam assets (by the switch's order).
+        [Fact]
+        public void Step_numbers_follow_the_tutorial_order_and_name_its_lines_hints_and_params()
+        {
+            Assert.Equal(Enumerable.Range(0, 25), Enum.GetValues<E_StepType>().Select(s => (int)s));
+            Assert.Equal((17, 19, 21, 24), ((int)E_StepType.WinCondition, (int)E_StepType.WaitEndMainTuorial_SpeakHelpNewbie,
+                (int)E_StepType.WaitLossMatch_ClickGallaryShips, (int)E_StepType.WaitOpenChestWithSkin_SpeakSkinInfo));
+            foreach (var language in new[] { "english", "russian" })
+            {
+                var keys = System.IO.File.ReadAllLines(System.IO.Path.Combine(Engine.AssetsPath, "Bundles/localization", language, "Dictionary.txt"))
+                    .Select(l => l.Split(" ~ ")[0]).ToHashSet();
+                foreach (int n in new[] { 0, 1, 2, 3, 4, 5, 6, 9, 10, 11, 12, 13, 16, 17, 19, 20, 21, 24 })
+                    Assert.Contains("tutorial_step_" + n, keys);
+                foreach (int n in new[] { 2, 5, 7, 8, 11, 12, 13, 14 })
+                {
+                    Assert.Contains("tutorial_step_clode_" + n, keys);
+                    Assert.True(UnityEngine.Resources.Load<StepParam>("Tutorial/StepParams/StepParam_" + n).cloudIsActive, "cloud " + n);
+                }
+            }
+            foreach (int n in new[] { 0, 1, 3, 4, 11, 12, 17, 21, 22, 23 })
+                Assert.NotEqual(E_PointerState.Hide, UnityEngine.Resources.Load<StepParam>("Tutorial/StepParams/StepParam_" + n).pointerState);
+        }
+    }
+}
