@@ -1,7 +1,8 @@
 // The host example: does the engine's part. Starts the engine stand-in on the first scene (Start) with the game loaded,
 // runs frames in real time, prints the screen when it changes and the game's log, and reads commands on stdin:
 //   click NAME | type NAME TEXT | toggle NAME | press NAME | release NAME | key Escape | wait SECONDS | screen | quit
-// NAME may be a path tail (InputNicknameView/okButton). End of input quits. It holds no layout and no game logic.
+// NAME may be a path tail (InputNicknameView/okButton) and, except in type, hold spaces (press Cell 5-4). End of input
+// quits. It holds no layout and no game logic.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -32,7 +33,7 @@ public static class Program
             while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryTake(out string command))
             {
                 string[] words = command.Trim().Split(' ', 3);
-                string name = words.Length > 1 ? words[1] : "";
+                string name = words[0] == "type" ? (words.Length > 1 ? words[1] : "") : command.Trim().Substring(words[0].Length).Trim();
                 bool done = true;
                 switch (words[0])
                 {

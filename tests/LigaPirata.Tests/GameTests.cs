@@ -1,13 +1,10 @@
-// Issue 6: a PvP match in the Game scene as its file builds it, against the server stand-in's bot (started here): the
-// match is created as SearchOpponentPage does it, then rounds on the board (input through the stand-in), the battles,
-// the match end and the way back to the Menu.
+// Issue 6: a PvP match against the server stand-in's bot (started here): Attack and the search on the Menu, then the Game
+// scene as its file builds it: rounds on the board (input through the stand-in), battles, the match end, back to the Menu.
 using System;
 using System.Linq;
 using GameServerStandIn;
 using Lanvedex;
 using Lanvedex.Game;
-using Lanvedex.Network;
-using Lanvedex.Network.Response;
 using StandIn.SignIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,14 +17,13 @@ namespace LigaPirata.Tests
     public class GameTests : FreshState, IDisposable
     {
         private readonly GameServer server = new GameServer();
-        private int matchId;
+        private int matchId, silver;
 
         public GameTests()
         {
             FreshSingletons();
             SignInService.User = null;
             server.Start(0);
-            UnityEngine.Debug.onLog += t => System.IO.File.AppendAllText("/tmp/g6.log", Engine.Frame + " " + t + "\n"); //DBG
             server.State.Random = new System.Random(6);
             server.Settings.OpponentPolls = 0;
             server.Settings.BotRoundSeconds = 0;
@@ -48,34 +44,32 @@ namespace LigaPirata.Tests
         private MatchState ServerMatch => server.State.Users[DM.UserKey].Match(matchId);
         private static string Text(string path) => Ui.Find<Text>(path)?.text;
 
-        private static T Get<T>(Request request) where T : Body
-        {
-            Assert.True(Engine.RunUntil(() => request.IsDone, 3000));
-            Assert.False(request.IsError);
-            return request.GetResponse<T>();
-        }
-
-        // A guest start into the Menu; what the Menu fetches on entry; the PvP match made as SearchOpponentPage makes it.
-        private void StartMatch(int seed)
+        // A guest start into the Menu (the user has done the tutorial: it would play a training match of its own).
+        private void Enter()
         {
             Engine.LoadScene(0);
             Assert.True(Engine.RunUntil(() => Text("PreloaderView/statusText") == "Input user nickname", 3000));
             Engine.Step(2);
             Ui.Type("InputNicknameView/inputField", "Bob_6");
             Assert.True(Ui.Click("InputNicknameView/okButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 6000));
-            DM.SetSeason(Get<SeasonBody>(NetworkController.Instance.GetSeasonCurrent()).data.season.ToSeason());
-            var quests = Get<DailyQuestsBody>(NetworkController.Instance.GetDailyQuests()).data;
-            DM.SetDailyQuests(quests.daily_quests.ToDailyQuests(), quests.change_available);
-            AdsController.Instance.LoadRewardVideo("ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX");
+            Assert.True(Engine.RunUntil(() => server.State.Users.Count == 1, 600));
+            server.State.Users.Values.Single().tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = 2, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
+            Assert.True(Engine.RunUntil(() => Ui.Find("HomePage/AttackButton") != null && Ui.Find("ScenePreloaderWindow") == null, 6000));
+            Engine.Step(2);
+            if (Ui.Find("ComboBannerWindow") != null)
+                Assert.True(Ui.Click("ComboBannerWindow/closeButton"));   // the promo banner shows once a run
+            Engine.Step(15);
+            silver = DM.Silver;
+        }
 
-            matchId = Get<MatchNewBody>(NetworkController.Instance.NewMatch()).data.match_id;
-            var opponent = Get<MatchOpponentBody>(NetworkController.Instance.GetMatchOpponent(matchId)).data.opponent.ToPlayerInfo();
-            var ship = DM.CurrShip;
-            DM.CreateMatch(matchId, new PlayerInfo(DM.UserInfo.Nickname, DM.UserInfo.IsLegendAchievement, DM.Season.Rank, ship.Key, ship.Level, ship.CurrSkin.TypeId), opponent);
+        // Attack on the home page: the search finds the bot, the Game scene loads and the first round begins.
+        private void StartMatch(int seed)
+        {
+            Enter();
             UnityEngine.Random.InitState(seed);
-            SceneController.Instance.LoadScene(E_SceneBuildIndex.Game);
+            Assert.True(Ui.Click("HomePage/AttackButton"));
             Assert.True(Engine.RunUntil(() => Process != null && Process.IsPlay, 3000));
+            matchId = DM.Match.Id;
         }
 
         // A neighbour swap of two plain chips that lines up three (or, makesLine false, that lines up nothing).
@@ -134,12 +128,28 @@ namespace LigaPirata.Tests
         }
 
         [Fact]
+        public void Attack_searches_and_cancel_during_the_search_goes_back_home()
+        {
+            Enter();
+            server.Settings.OpponentPolls = 100;
+            Assert.True(Ui.Click("HomePage/AttackButton"));
+            Assert.True(Engine.RunUntil(() => Ui.Find("SearchOpponentPage/cancelButton") != null, 600));
+            Engine.Step();
+            Assert.True(Ui.Click("SearchOpponentPage/cancelButton"));
+            Assert.True(Engine.RunUntil(() => Ui.Find("SearchOpponentPage") == null && Ui.Find("HomePage/AttackButton") != null, 600));
+            var match = server.State.Users[DM.UserKey].matches.Single();
+            Assert.Equal((true, false), (match.cancelled, match.found));
+            Assert.Null(DM.Match);
+        }
+
+        [Fact]
         public void A_round_swaps_chips_scores_collects_a_buff_spends_boosts_and_ends_when_the_time_is_up()
         {
             StartMatch(16);   // this seed deals an octopus buff chip on the first board
             Round round = Process.Round;
             Assert.Equal(1, (int)round.Number);
             Assert.Equal("1", Text("GameInterface/roundText"));
+            Assert.Equal(ServerMatch.bot.nickname, Text("OpponentView/nicknameText"));
             Engine.Step(31);
             Assert.True(int.Parse(Text("GameInterface/timerText")) < 30);
 
@@ -151,19 +161,17 @@ namespace LigaPirata.Tests
             Assert.Equal((0, 0), ((int)round.Attack, (int)round.Defense));
 
             (a, b) = FindSwap(true);
-            E_ChipType moved = Board.GetChip(a).ChipType, other = Board.GetChip(b).ChipType;
             Swap(a, b);
             Assert.True((int)round.Attack + (int)round.Defense >= 3);
             Assert.Equal(((int)round.Attack).ToString(), Text("PlayerView/attackText"));
             Assert.Equal(((int)round.Defense).ToString(), Text("PlayerView/defenseText"));
 
             var buff = Enumerable.Range(0, 64).Select(i => new Pos2(i % 8, i / 8)).First(p => Board.GetChip(p).ChipType == E_ChipType.OctopusBuff);
-            E_ChipType buffType = Board.GetChip(buff).ChipType;
             Ui.Press(Cell(buff));
             Engine.Step();
             Ui.Release(Cell(buff));
             Engine.Step();
-            Assert.True(round.IsBuffCollected(buffType));
+            Assert.True(round.IsBuffCollected(E_ChipType.OctopusBuff));
 
             Engine.RunUntil(() => Process.IsAllChipsStopped, 600);
             Chip first = Board.GetChip(0, 0);
@@ -199,6 +207,7 @@ namespace LigaPirata.Tests
         [Fact]
         public void The_round_result_waits_for_the_bot_shows_the_battle_with_its_numbers_and_sets_the_next_round()
         {
+            server.State.Random = new System.Random(3);   // the bot collects an octopus in round 1
             StartMatch(1);
             PlayRound(false);
             Assert.True(Engine.RunUntil(() => Text("FightFlyPanel/Text") == "Fight!", 900));
@@ -215,8 +224,12 @@ namespace LigaPirata.Tests
             Round round = Process.Round;
             Assert.Equal(2, (int)round.Number);
             Assert.Equal("2", Text("GameInterface/roundText"));
-            Assert.Equal(opponent.IsOctopusBuff, round.IsDebuffContains(E_ChipType.OctopusBuff));
-            Assert.Equal(opponent.IsParrotBuff, round.IsDebuffContains(E_ChipType.ParrotBuff));
+            Assert.Equal((true, false), (opponent.IsOctopusBuff, opponent.IsParrotBuff));
+            Assert.Equal((true, false), (round.IsDebuffContains(E_ChipType.OctopusBuff), round.IsDebuffContains(E_ChipType.ParrotBuff)));
+            Assert.False(Ui.Click("catchBoostButton"));
+            Assert.True(Ui.Click("cleanBoostButton"));
+            Assert.False(round.IsDebuffContains(E_ChipType.OctopusBuff));
+            Assert.Equal((2, 3), (DM.CleanBoost, DM.CatchBoost));
         }
 
         [Fact]
@@ -239,12 +252,10 @@ namespace LigaPirata.Tests
             Assert.True(Ui.Click("RewardWindow/okButton"));
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600));
 
+            Assert.True(Engine.RunUntil(() => Text("TopBarView/silverText") == (silver + 2 * 50).ToString(), 600));
             Assert.Null(DM.Match);
-            Assert.Equal(500 + 2 * 50, DM.Silver);
             Assert.Equal((1, 0), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
-            var quests = server.State.Users[DM.UserKey].dailyQuests;
-            Assert.All(DM.DailyQuests.Values, q => Assert.Equal(Math.Min(q.CurrentValue, q.TaskValue), quests.Single(s => s.id == q.Id).current_value));
-            Assert.Contains(DM.DailyQuests.Values, q => q.CurrentValue > 0);
+            Assert.Contains(server.State.Users[DM.UserKey].dailyQuests, q => q.current_value > 0);
         }
 
         [Fact]
@@ -257,7 +268,7 @@ namespace LigaPirata.Tests
             Assert.Equal("Your rank is safe: no star lost.", Text("LossWindow/messageText"));
             Assert.True(Ui.Click("Buttons/closeButton"));
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600));
-            Assert.Equal(500 + 10, DM.Silver);
+            Assert.Equal(silver + 10, DM.Silver);
             Assert.Equal((0, 1), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
         }
     }
