@@ -1,6 +1,7 @@
 // Issue 5: the goods pages of the Menu scene as its file builds them (chest gallery and OpenChestWindow, store, drafts trade,
-// ship gallery, ship info and skins, create/upgrade) after a guest start, against the server stand-in started here; and the
-// rules they rest on (DataManager create/skins, the store's affordability branches).
+// ship gallery, ship info and skins, create/upgrade) for a player set up on the server stand-in started here (DataManager
+// ends with what the server computed); and the rules they rest on (DataManager create/skins; the store's affordability
+// branches are in the store test).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +30,6 @@ namespace LigaPirata.Tests
             InputHandler.Enabled = true;
             typeof(ComboBannerWindow).GetProperty("IsShowed").SetValue(null, true);
             HomePage.onAllWindowShowed += OnAllShown;
-            UnityEngine.Debug.onLog += OnLog;
             server.Start(0);
             ObscuredConfig.Instance.ApiUrl = server.Url + "api";
             ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
@@ -38,13 +38,11 @@ namespace LigaPirata.Tests
         void IDisposable.Dispose()
         {
             HomePage.onAllWindowShowed -= OnAllShown;
-            UnityEngine.Debug.onLog -= OnLog;
             server.Stop();
             Dispose();
         }
 
         private void OnAllShown() { allShown = true; }
-        private static void OnLog(string text) { if (!text.Contains("Request") && !text.Contains("Response")) Console.WriteLine("log: " + text); }
 
         private static DataManager DM => Singleton<DataManager>.Instance;
         private GameServerStandIn.User ServerUser => server.State.Users[DM.UserKey];

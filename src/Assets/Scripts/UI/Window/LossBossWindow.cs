@@ -130,6 +130,7 @@ namespace Lanvedex.Window
                 messageWindow.onOkButtonClicked += () =>
                 {
                     messageWindow.Hide();
+                    continueButton.interactable = true;
 
                     SingletonMonoBehaviour<ProductPurchaseHander>.Instance.PurchaseProduct(product, 1,
                     (value) =>
