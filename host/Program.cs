@@ -1,6 +1,6 @@
 // The host example: does the engine's part. Starts the engine stand-in on the first scene (Start) with the game loaded,
 // runs frames in real time, prints the screen when it changes and the game's log, and reads commands on stdin:
-//   click NAME | type NAME TEXT | toggle NAME | press NAME | release NAME | key Escape | wait SECONDS | screen | quit
+//   click NAME | type NAME TEXT | toggle NAME | press NAME | release NAME | key Escape | wait SECONDS | screen | sprites | quit
 // NAME may be a path tail (InputNicknameView/okButton) and, except in type, hold spaces (press Cell 5-4). End of input
 // quits. It holds no layout and no game logic.
 using System;
@@ -45,6 +45,7 @@ public static class Program
                     case "key": Ui.Key(name); break;
                     case "wait": waitUntil = clock.Elapsed.TotalSeconds + double.Parse(name, System.Globalization.CultureInfo.InvariantCulture); break;
                     case "screen": Console.WriteLine("--- screen ---\n" + Ui.Screen()); break;
+                    case "sprites": Console.Write("--- sprites ---\n" + Ui.Sprites()); break;
                     case "quit": return;
                     case "": break;
                     default: Console.WriteLine("unknown command: " + command); break;

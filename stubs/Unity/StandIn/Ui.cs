@@ -1,7 +1,8 @@
 // The stand-in's own UI driver (not Unity's), for the host and the tests: find active objects by name or path tail
 // ("InputNicknameView/okButton"; "X" also matches a copy named "X(Clone)"; of several, the one drawn last = topmost, or
 // with "#N" the N-th in drawing order: "ProductItemView/button#2"),
-// act on them as a user would (a click on a Button that is not interactable does nothing, as in Unity), and list the screen.
+// act on them as a user would (a click on a Button that is not interactable does nothing, as in Unity), and list the screen
+// and the sprites drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,6 +91,19 @@ namespace UnityEngine.StandIn
                         sb.Append("audio ").Append(label).Append(": ").Append(audio.clip.name).Append('\n');
                 }
             }
+            return sb.ToString();
+        }
+
+        // What is drawn: every enabled SpriteRenderer of an active object that has a sprite, as
+        // "sprite <label> (x, y): <sprite name>", by world position (y, then x; rounded to 0.1).
+        public static string Sprites()
+        {
+            StringBuilder sb = new StringBuilder();
+            var drawn = Runtime.ActiveObjects().SelectMany(go => go.components.OfType<SpriteRenderer>())
+                .Where(r => !r.destroyed && r.enabled && r.sprite != null)
+                .Select(r => (r, x: Math.Round(r.transform.position.x, 1), y: Math.Round(r.transform.position.y, 1)));
+            foreach (var (r, x, y) in drawn.OrderBy(d => d.y).ThenBy(d => d.x))
+                sb.Append("sprite ").Append(Label(r.gameObject)).Append(FormattableString.Invariant($" ({x}, {y}): ")).Append(r.sprite.name).Append('\n');
             return sb.ToString();
         }
 
