@@ -9,75 +9,39 @@ using GameServerStandIn;
 using Lanvedex;
 using Lanvedex.Game;
 using Lanvedex.Game.MatchBehavior;
-using Lanvedex.Menu;
-using Lanvedex.Window;
-using StandIn.SignIn;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 using BotInfo = Lanvedex.BotInfo;
 
 namespace LigaPirata.Tests
 {
-    public class EventTests : FreshState, IDisposable
+    public class EventTests : TestWorld
     {
-        private readonly GameServer server = new GameServer();
         private readonly List<string> log = new List<string>();
-        private bool allShown;
 
         public EventTests()
         {
-            FreshSingletons();
-            SignInService.User = null;
-            HomePage.onAllWindowShowed += OnAllShown;
             UnityEngine.Debug.onLog += OnLog;
-            server.Start(0);
-            server.Settings.OpponentPolls = 0;
             server.Settings.BotRoundSeconds = 0;
-            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
-            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
         }
 
-        void IDisposable.Dispose()
+        public override void Dispose()
         {
-            HomePage.onAllWindowShowed -= OnAllShown;
             UnityEngine.Debug.onLog -= OnLog;
-            server.Stop();
-            Dispose();
+            base.Dispose();
         }
 
-        private void OnAllShown() { allShown = true; }
         private void OnLog(string text) { log.Add(text); }
 
-        private static DataManager DM => Singleton<DataManager>.Instance;
-        private static GameProcess Process => Ui.Find<GameProcess>("GameProcess");
-        private static string Text(string path) => Ui.Find<Text>(path)?.text;
-        private static bool Scene(string name) => Engine.RunUntil(() => SceneManager.GetActiveScene().name == name, 6000);
         // The object is there and its scripts have started (a window's buttons are wired in Start).
-        private static bool Shown(string name)
-        {
-            bool shown = Engine.RunUntil(() => Ui.Find(name) != null, 6000);
-            Engine.Step();
-            return shown;
-        }
-        private static void Click(string path) { Assert.True(Ui.Click(path), path); }
-        private static bool Playing() => Engine.RunUntil(() => Process != null && Process.IsPlay, 6000);
+        private static bool Shown(string name) => Opened(name, 6000);
 
-        // A player past the tutorials and the newbie help (the server knows them, the device keeps the key; no daily quests
-        // today, so no quest toast comes between), on to home.
-        private GameServerStandIn.User Home(int gold = 2000)
+        // A player past the tutorials and the newbie help (no daily quests today, so no quest toast comes between), on to home.
+        private new GameServerStandIn.User Home(int gold = 2000)
         {
-            var user = server.State.CreateUser(server.State.NewKey());
-            user.tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = (int)E_TutorialStatus.Completed, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
-            user.resources.gold = gold;
-            user.dailyQuestsDay = server.State.Now.Date;
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("user_key", user.ukey);
-            typeof(ComboBannerWindow).GetProperty("IsShowed").SetValue(null, true);
-            Engine.LoadScene(0);
-            Assert.True(Engine.RunUntil(() => allShown, 6000));
-            allShown = false;
+            ComboBannerShowed(true);
+            var user = KnownStart(u => (u.resources.gold, u.dailyQuestsDay) = (gold, server.State.Now.Date));
+            Assert.True(base.Home());
             return user;
         }
 

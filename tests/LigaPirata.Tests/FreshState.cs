@@ -1,10 +1,16 @@
-// Test helper: each test starts on a fresh engine stand-in and a fresh PlayerPrefs folder; server bodies are read from JSON
-// as Request.GetResponse<T> reads them (Newtonsoft); FreshSingletons starts the game's plain singletons again.
+// Test helper: each test starts as a new program would: a fresh engine stand-in, a fresh PlayerPrefs folder, every static
+// field of the game's own types as the program starts (singletons, static events, ObjectPool's pools, flags such as
+// ComboBannerWindow.IsShowed and InputHandler.Enabled), UnityEngine.Random seeded alike, and the stand-in's static test
+// switches cleared; server bodies are read from JSON as Request.GetResponse<T> reads them (Newtonsoft).
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Lanvedex;
 using Newtonsoft.Json;
+using StandIn.SignIn;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -14,15 +20,34 @@ namespace LigaPirata.Tests
 {
     public abstract class FreshState : IDisposable
     {
+        private const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        // Every static field of the game's own types (a closed generic singleton's through the class deriving from it), with the
+        // value it has as the program starts; a readonly one (ObjectPool's pools) is emptied instead.
+        private static readonly (FieldInfo Field, object Value)[] gameStatics = typeof(DataManager).Assembly.GetTypes()
+            .SelectMany(t => new[] { t, t.BaseType })
+            .Where(t => t != null && t.Assembly == typeof(DataManager).Assembly && !t.ContainsGenericParameters && !t.Name.StartsWith("<"))
+            .Distinct().SelectMany(t => t.GetFields(Statics)).Where(f => !f.IsLiteral).Select(f => (f, f.GetValue(null))).ToArray();
+
         private readonly string folder = Path.Combine(Path.GetTempPath(), "LigaPirataTests", Guid.NewGuid().ToString("N"));
 
         protected FreshState()
         {
             Engine.Reset();
             Paths.PersistentDataPath = folder;
+            foreach (var (field, value) in gameStatics)
+                if (!field.IsInitOnly)
+                    field.SetValue(null, value);
+                else if (field.GetValue(null) is IDictionary dictionary)
+                    dictionary.Clear();
+            UnityEngine.Random.InitState(0);
+            typeof(UnityEngine.Purchasing.StandIn.Billing).GetField("paidPurchases", Statics).SetValue(null, 0);
+            SignInService.User = null;
+            Application.IsQuitRequested = false;
+            Application.LastOpenedUrl = null;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Engine.Reset();
             Paths.PersistentDataPath = null;
@@ -32,11 +57,24 @@ namespace LigaPirata.Tests
 
         protected static T Body<T>(string json) { return JsonConvert.DeserializeObject<T>(json); }
 
-        // A new program: the game's plain singletons (not MonoBehaviours) start again.
-        protected static void FreshSingletons()
+        // A swap on the board as a finger makes it: press one cell, move onto the other pressed, release.
+        protected static void Drag(string from, string to)
         {
+            Assert.True(Ui.Press(from));
+            Engine.Step();
+            Assert.True(Ui.Press(to));
+            Engine.Step();
+            Ui.Release(to);
+            Engine.Step();
+        }
+
+        // A new program on the same device (the persistent folder stays): the game's plain singletons start again.
+        protected static void Relaunch()
+        {
+            Engine.Reset();
             foreach (var type in new[] { typeof(Singleton<DataManager>), typeof(Singleton<Localization>), typeof(Singleton<SocialHandler>) })
                 type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Engine.LoadScene(0);
         }
     }
 }

@@ -46,12 +46,8 @@ namespace LigaPirata.Tests
 
         private static void Swap(GameProcess process, string from, string to)
         {
-            Ui.Press(from);
+            Drag(from, to);
             Engine.Step();
-            Ui.Press(to);
-            Engine.Step();
-            Ui.Release(to);
-            Engine.Step(2);
             Assert.True(Engine.RunUntil(() => process.IsAllChipsStopped, 600));
         }
 

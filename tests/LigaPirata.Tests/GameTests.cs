@@ -5,59 +5,34 @@ using System.Linq;
 using GameServerStandIn;
 using Lanvedex;
 using Lanvedex.Game;
-using StandIn.SignIn;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 namespace LigaPirata.Tests
 {
-    public class GameTests : FreshState, IDisposable
+    public class GameTests : TestWorld
     {
-        private readonly GameServer server = new GameServer();
         private int matchId, silver;
 
         public GameTests()
         {
-            FreshSingletons();
-            SignInService.User = null;
-            server.Start(0);
             server.State.Random = new System.Random(6);
-            server.Settings.OpponentPolls = 0;
             server.Settings.BotRoundSeconds = 0;
             server.Settings.EventEnabled = false;
-            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
-            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
         }
 
-        void IDisposable.Dispose()
-        {
-            server.Stop();
-            Dispose();
-        }
-
-        private static DataManager DM => Singleton<DataManager>.Instance;
-        private static GameProcess Process => Ui.Find<GameProcess>("GameProcess");
         private static Grid Board => Ui.Find<Grid>("GameProcess/grid");
-        private MatchState ServerMatch => server.State.Users[DM.UserKey].Match(matchId);
-        private static string Text(string path) => Ui.Find<Text>(path)?.text;
+        private MatchState ServerMatch => ServerUser.Match(matchId);
 
         // A guest start into the Menu (the user has done the tutorial: it would play a training match of its own).
         private void Enter()
         {
-            Engine.LoadScene(0);
-            Assert.True(Engine.RunUntil(() => Text("PreloaderView/statusText") == "Input user nickname", 3000));
-            Engine.Step(2);
-            Ui.Type("InputNicknameView/inputField", "Bob_6");
-            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            GuestStart("Bob_6");
             Assert.True(Engine.RunUntil(() => server.State.Users.Count == 1, 600));
             server.State.Users.Values.Single().tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = 2, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
-            Assert.True(Engine.RunUntil(() => Ui.Find("HomePage/AttackButton") != null && Ui.Find("ScenePreloaderWindow") == null, 6000));
-            Engine.Step(2);
+            Assert.True(Until(() => Ui.Find("HomePage/AttackButton") != null && Ui.Find("ScenePreloaderWindow") == null, 6000));
             if (Ui.Find("ComboBannerWindow") != null)
-                Assert.True(Ui.Click("ComboBannerWindow/closeButton"));   // the promo banner shows once a run
+                Click("ComboBannerWindow/closeButton");   // the promo banner shows once a run
             Engine.Step(15);
             silver = DM.Silver;
         }
@@ -67,7 +42,7 @@ namespace LigaPirata.Tests
         {
             Enter();
             UnityEngine.Random.InitState(seed);
-            Assert.True(Ui.Click("HomePage/AttackButton"));
+            Click("HomePage/AttackButton");
             Assert.True(Engine.RunUntil(() => Process != null && Process.IsPlay, 3000));
             matchId = DM.Match.Id;
         }
@@ -108,12 +83,8 @@ namespace LigaPirata.Tests
         // Press one chip, move onto the other while pressed, release; then wait until the board is still.
         private static void Swap(Pos2 from, Pos2 to)
         {
-            Ui.Press(Cell(from));
+            Drag(Cell(from), Cell(to));
             Engine.Step();
-            Ui.Press(Cell(to));
-            Engine.Step();
-            Ui.Release(Cell(to));
-            Engine.Step(2);
             Engine.RunUntil(() => Process.IsAllChipsStopped || !Process.IsPlay, 600);
         }
 
@@ -132,12 +103,11 @@ namespace LigaPirata.Tests
         {
             Enter();
             server.Settings.OpponentPolls = 100;
-            Assert.True(Ui.Click("HomePage/AttackButton"));
-            Assert.True(Engine.RunUntil(() => Ui.Find("SearchOpponentPage/cancelButton") != null, 600));
-            Engine.Step();
-            Assert.True(Ui.Click("SearchOpponentPage/cancelButton"));
+            Click("HomePage/AttackButton");
+            Assert.True(Opened("SearchOpponentPage/cancelButton", 600));
+            Click("SearchOpponentPage/cancelButton");
             Assert.True(Engine.RunUntil(() => Ui.Find("SearchOpponentPage") == null && Ui.Find("HomePage/AttackButton") != null, 600));
-            var match = server.State.Users[DM.UserKey].matches.Single();
+            var match = ServerUser.matches.Single();
             Assert.Equal((true, false), (match.cancelled, match.found));
             Assert.Null(DM.Match);
         }
@@ -175,8 +145,8 @@ namespace LigaPirata.Tests
 
             Engine.RunUntil(() => Process.IsAllChipsStopped, 600);
             Chip first = Board.GetChip(0, 0);
-            Assert.True(Ui.Click("shuffleBoostButton"));
-            Assert.True(Ui.Click("hintBoostButton"));
+            Click("shuffleBoostButton");
+            Click("hintBoostButton");
             Engine.Step();
             Assert.False(Ui.Click("shuffleBoostButton"));
             Assert.Equal((2, 2, 3), (DM.ShuffleBoost, DM.HintBoost, DM.CatchBoost));
@@ -190,7 +160,7 @@ namespace LigaPirata.Tests
             var sent = ServerMatch.rounds[1];
             Assert.Equal(((int)round.Attack, (int)round.Defense, 1, 1), (sent.attack, sent.defense, sent.shuffleUsed, sent.hintUsed));
             Assert.True(sent.octopus);
-            Assert.Equal(2, server.State.Users[DM.UserKey].resources.boost_shuffle);
+            Assert.Equal(2, ServerUser.resources.boost_shuffle);
         }
 
         // Plays rounds (swapping whenever a line can be made, or not at all) until the window of the match end shows.
@@ -227,7 +197,7 @@ namespace LigaPirata.Tests
             Assert.Equal((true, false), (opponent.IsOctopusBuff, opponent.IsParrotBuff));
             Assert.Equal((true, false), (round.IsDebuffContains(E_ChipType.OctopusBuff), round.IsDebuffContains(E_ChipType.ParrotBuff)));
             Assert.False(Ui.Click("catchBoostButton"));
-            Assert.True(Ui.Click("cleanBoostButton"));
+            Click("cleanBoostButton");
             Assert.False(round.IsDebuffContains(E_ChipType.OctopusBuff));
             Assert.Equal((2, 3), (DM.CleanBoost, DM.CatchBoost));
         }
@@ -241,21 +211,20 @@ namespace LigaPirata.Tests
             Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/watchAdsButton") != null, 600));
             Assert.Equal("50", Text("rewardButton/rewardButtonText"));
             Assert.Equal("Rank 25", Text("RankAnimationView/titleText"));
-            Assert.Equal(1, server.State.Users[DM.UserKey].stars);
+            Assert.Equal(1, ServerUser.stars);
 
-            Assert.True(Ui.Click("Buttons/watchAdsButton"));
-            Assert.True(Engine.RunUntil(() => Ui.Find("RewardWindow/okButton") != null, 600));
-            Engine.Step();
+            Click("Buttons/watchAdsButton");
+            Assert.True(Opened("RewardWindow/okButton", 600));
             Assert.Equal("Double reward!", Text("RewardWindow/titleText"));
             Assert.Equal("100", Text("receivedItemView/countText"));
             Assert.True(ServerMatch.doubled);
-            Assert.True(Ui.Click("RewardWindow/okButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600));
+            Click("RewardWindow/okButton");
+            Assert.True(Scene("Menu", 600));
 
             Assert.True(Engine.RunUntil(() => Text("TopBarView/silverText") == (silver + 2 * 50).ToString(), 600));
             Assert.Null(DM.Match);
             Assert.Equal((1, 0), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
-            Assert.Contains(server.State.Users[DM.UserKey].dailyQuests, q => q.current_value > 0);
+            Assert.Contains(ServerUser.dailyQuests, q => q.current_value > 0);
         }
 
         [Fact]
@@ -266,8 +235,8 @@ namespace LigaPirata.Tests
             Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/closeButton") != null, 600));
             Assert.Equal("Defeat", Text("LossWindow/titleText"));
             Assert.Equal("Your rank is safe: no star lost.", Text("LossWindow/messageText"));
-            Assert.True(Ui.Click("Buttons/closeButton"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 600));
+            Click("Buttons/closeButton");
+            Assert.True(Scene("Menu", 600));
             Assert.Equal(silver + 10, DM.Silver);
             Assert.Equal((0, 1), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
         }

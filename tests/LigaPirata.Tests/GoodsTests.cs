@@ -5,12 +5,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GameServerStandIn;
 using Lanvedex;
-using Lanvedex.Menu;
-using Lanvedex.Window;
-using StandIn.SignIn;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -18,74 +14,32 @@ using Xunit;
 
 namespace LigaPirata.Tests
 {
-    public class GoodsTests : FreshState, IDisposable
+    public class GoodsTests : TestWorld
     {
-        private readonly GameServer server = new GameServer();
-        private bool allShown;
-
         public GoodsTests()
         {
-            FreshSingletons();
-            SignInService.User = null;
-            InputHandler.Enabled = true;
-            typeof(ComboBannerWindow).GetProperty("IsShowed").SetValue(null, true);
-            HomePage.onAllWindowShowed += OnAllShown;
-            server.Start(0);
-            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
-            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
+            ComboBannerShowed(true);
         }
 
-        void IDisposable.Dispose()
-        {
-            HomePage.onAllWindowShowed -= OnAllShown;
-            server.Stop();
-            Dispose();
-        }
+        private static new void Click(string path) { TestWorld.Click(path); Engine.Step(); }
 
-        private void OnAllShown() { allShown = true; }
-
-        private static DataManager DM => Singleton<DataManager>.Instance;
-        private GameServerStandIn.User ServerUser => server.State.Users[DM.UserKey];
-        private static string Text(string path) => Ui.Find<Text>(path)?.text;
-        private static void Click(string path) { Assert.True(Ui.Click(path), path); Engine.Step(); }
-
-        // A player who has done the tutorials (the server knows them, the device keeps the key), set up on the server, on to home.
+        // A player who has done the tutorials, set up on the server, on to home.
         private GameServerStandIn.User Start(Action<GameServerStandIn.User> setup = null)
         {
-            var user = server.State.CreateUser(server.State.NewKey());
-            user.nickname = "Bob_5";
-            user.tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = (int)E_TutorialStatus.Completed, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
-            setup?.Invoke(user);
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("user_key", user.ukey);
-            Engine.LoadScene(0);
-            Assert.True(Engine.RunUntil(() => allShown, 6000));
-            Engine.Step();
+            var user = KnownStart(u => { u.nickname = "Bob_5"; setup?.Invoke(u); });
+            Assert.True(Home());
             return user;
         }
 
-        // A page as its MenuController method opens it (the home page's own buttons call the same methods).
+        // A page as its MenuController method opens it.
         private static void Show(string method, params object[] args)
         {
-            var menu = Ui.Find<MenuController>("MenuController");
-            typeof(MenuController).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, args);
-            Assert.True(Engine.RunUntil(() => Ui.Find("PagePreloaderWindow") == null, 3000));
-            Engine.Step(2);
+            CallMenu(method, args);
+            Assert.True(Until(() => Ui.Find("PagePreloaderWindow") == null));
         }
 
-        private static bool Opened(string name)
-        {
-            bool open = Engine.RunUntil(() => Ui.Find(name) != null, 3000);
-            Engine.Step();
-            return open;
-        }
-
-        private static bool Closed(string name) => Engine.RunUntil(() => Ui.Find(name) == null, 3000);
-
-        private static void Mouse(float x, float y, bool pressed)
-        {
-            Engine.SetMouse(new Vector3(x, y, 0), pressed);
-            Engine.Step();
-        }
+        // The chest window shows a received item (plain, skin or draft).
+        private static bool ItemShown() => Ui.FindAll("chestView/containerGO").Single().transform.Cast<Transform>().Any(t => t.gameObject.activeSelf);
 
         // DataManager holds what the server computed.
         private void AgreesWithServer()
@@ -127,14 +81,14 @@ namespace LigaPirata.Tests
                         Assert.True(Engine.RunUntil(() => !Ui.Find<Lanvedex.Window.OpenChest.ChestView>("chestView").IsAnimation, 3000));
                         Click("OpenChestWindow/nextButton");
                         if (item <= 4)
-                            Assert.True(Engine.RunUntil(() => Text("countBgGO/countText") == item + "/4" && Ui.Find("containerGO/ReceivedItemView") != null, 3000));
+                            Assert.True(Engine.RunUntil(() => Text("countBgGO/countText") == item + "/4" && ItemShown(), 3000));
                     }
                 else
                     Click("OpenChestWindow/skipButton");
                 Assert.True(Opened("OpenChestWindow/closeButton"));
                 Assert.Equal(4, Ui.FindAll("OpenChestWindow/panelTransform").Single().transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name != "chestView"));
                 Engine.Step(30);
-                Assert.Null(Ui.Find("containerGO/ReceivedItemView"));
+                Assert.False(ItemShown());
                 Click("OpenChestWindow/closeButton");
                 Assert.True(Closed("OpenChestWindow"));
                 AgreesWithServer();
@@ -161,8 +115,7 @@ namespace LigaPirata.Tests
 
         private void Bought(int productId, int count)
         {
-            Assert.True(Engine.RunUntil(() => ServerUser.productAmounts.GetValueOrDefault(productId) == count && Ui.Find("LoadingWindow") == null, 3000));
-            Engine.Step();
+            Assert.True(Until(() => ServerUser.productAmounts.GetValueOrDefault(productId) == count && Ui.Find("LoadingWindow") == null, 3000, 1));
             AgreesWithServer();
         }
 
@@ -211,20 +164,13 @@ namespace LigaPirata.Tests
         {
             Assert.True(Opened("MessageWindow/okButton"));
             Click("MessageWindow/okButton");
-            Assert.True(Engine.RunUntil(() => Ui.Find("LoadingWindow") == null && Ui.Find("MessageWindow") == null, 3000));
-            Engine.Step();
+            Assert.True(Until(() => Ui.Find("LoadingWindow") == null && Ui.Find("MessageWindow") == null, 3000, 1));
         }
 
         private static void Page(string button, string page)
         {
             Click(button);
-            OnPage(page);
-        }
-
-        private static void OnPage(string page)
-        {
-            Assert.True(Engine.RunUntil(() => Ui.Find("Canvas/" + page) != null && Ui.Find("PagePreloaderWindow") == null, 3000));
-            Engine.Step(2);
+            Assert.True(OnPage(page));
         }
 
         [Fact]
@@ -290,20 +236,18 @@ namespace LigaPirata.Tests
 
             Show("ShowGallaryShipsPage");
             Click("ShipItemView/selectButton");
-            Assert.True(Engine.RunUntil(() => user.curr_ship_id == brig.id && Ui.Find("LoadingWindow") == null, 3000));
-            Engine.Step();
+            Assert.True(Until(() => user.curr_ship_id == brig.id && Ui.Find("LoadingWindow") == null, 3000, 1));
             Assert.Equal(2, DM.CurrShip.Key);
             Assert.Single(Ui.FindAll("ShipItemView/selectButton"));
             Ui.Key("Escape");
-            OnPage("HomePage");
+            Assert.True(OnPage("HomePage"));
             Assert.Equal(ShipTypeResources.GetName(2, 1, 4), Text("HomePage/ShipNameText"));
 
             ShipPage(1, "ShipInfoPage");
             Assert.Equal(new[] { 3, 2, 1 }.Select(SkinTypeResources.GetNameQuotes), Ui.FindAll("SkinItemView/nameText").Select(go => go.GetComponent<Text>().text));
             Click("SkinItemView/button#2");
             Click("ShipInfoPage/applySkinButton");
-            Assert.True(Engine.RunUntil(() => user.ships[0].skin_id == rare && Ui.Find("LoadingWindow") == null, 3000));
-            Engine.Step();
+            Assert.True(Until(() => user.ships[0].skin_id == rare && Ui.Find("LoadingWindow") == null, 3000, 1));
             Assert.Equal(rare, DM.Ships[1].CurrSkin.Id);
 
             Click("SkinItemView/button#1");
@@ -338,7 +282,7 @@ namespace LigaPirata.Tests
             Click("DraftsTradePage/buyButton");
             Confirm();
             Ui.Key("Escape");
-            OnPage("UpgradeShipPage");
+            Assert.True(OnPage("UpgradeShipPage"));
             Click("UpgradeShipPage/upgradeButton");
             Confirm();
             Assert.True(Opened("UpgradeShipWindow/okButton"));

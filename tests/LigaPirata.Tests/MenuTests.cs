@@ -14,7 +14,6 @@ using DailyQuest = Lanvedex.DailyQuest;
 using ReceivedItem = Lanvedex.ReceivedItem;
 using UserResources = Lanvedex.UserResources;
 using Lanvedex.UI;
-using Lanvedex.Window;
 using StandIn.SignIn;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -24,63 +23,21 @@ using Channel = Lanvedex.AudioManager.E_AudioChanel;
 
 namespace LigaPirata.Tests
 {
-    public class MenuTests : FreshState, IDisposable
+    public class MenuTests : TestWorld
     {
-        private readonly GameServer server = new GameServer();
-        private bool allShown;
-
         public MenuTests()
         {
-            FreshSingletons();
-            SignInService.User = null;
-            Application.IsQuitRequested = false;
-            Application.LastOpenedUrl = null;
-            ComboBanner(true);
-            InputHandler.Enabled = true;
-            HomePage.onAllWindowShowed += OnAllShown;
-            server.Start(0);
-            server.Settings.OpponentPolls = 0;
-            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
-            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
+            ComboBannerShowed(true);
         }
 
-        void IDisposable.Dispose()
-        {
-            HomePage.onAllWindowShowed -= OnAllShown;
-            server.Stop();
-            SignInService.User = null;
-            Dispose();
-        }
-
-        private void OnAllShown() { allShown = true; }
-
-        private static void ComboBanner(bool showed) { typeof(ComboBannerWindow).GetProperty("IsShowed").SetValue(null, showed); }
-
-        private static DataManager DM => Singleton<DataManager>.Instance;
-        private GameServerStandIn.User ServerUser => server.State.Users[DM.UserKey];
         private static MenuController Menu => Ui.Find<MenuController>("MenuController");
         private static List<Page> Turn => (List<Page>)typeof(MenuController).GetField("turnPages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Menu);
-        private static string Text(string path) => Ui.Find<Text>(path)?.text;
-        private static string L(string key, params object[] args) => Localization.Instance.Get(key, args);
-        private static void Click(string path) { Assert.True(Ui.Click(path), path); }
 
-        // A start of a player who has done the tutorials (the server knows them, the device keeps their key), on to home.
+        // A start of a player who has done the tutorials, on to home.
         private void FirstStart()
         {
-            var user = server.State.CreateUser(server.State.NewKey());
-            user.nickname = "Bob_4";
-            user.tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = (int)E_TutorialStatus.Completed, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("user_key", user.ukey);
-            Engine.LoadScene(0);
+            KnownStart(u => u.nickname = "Bob_4");
             Assert.True(Home());
-        }
-
-        private bool Home()
-        {
-            bool shown = Engine.RunUntil(() => allShown, 6000);
-            allShown = false;
-            Engine.Step();
-            return shown;
         }
 
         // Back into the Menu as the game comes back from a match.
@@ -88,22 +45,6 @@ namespace LigaPirata.Tests
         {
             allShown = false;
             SceneController.Instance.LoadScene(E_SceneBuildIndex.Menu, true, true);
-        }
-
-        // The window is open (and its Start has wired its buttons).
-        private static bool Opened(string name)
-        {
-            bool open = Engine.RunUntil(() => Ui.Find(name) != null, 3000);
-            Engine.Step();
-            return open;
-        }
-
-        // The page is shown and the switch is over.
-        private static bool OnPage(string name)
-        {
-            bool shown = Engine.RunUntil(() => Ui.Find("Canvas/" + name) != null && Ui.Find("PagePreloaderWindow") == null, 3000);
-            Engine.Step(2);
-            return shown;
         }
 
         private static T Get<T>(Request request) where T : Body
@@ -179,8 +120,7 @@ namespace LigaPirata.Tests
             Assert.Equal($"0/{first.TaskValue}", Text("DailyQuestItemView/valueText"));
             var before = DM.DailyQuests.Values.Select(q => q.Id).ToList();
             Click("DailyQuestItemView/changeButton");
-            Assert.True(Engine.RunUntil(() => !DM.ChangeAvailableDailyQuest, 3000));
-            Engine.Step(2);
+            Assert.True(Until(() => !DM.ChangeAvailableDailyQuest));
             Assert.NotEqual(before, DM.DailyQuests.Values.Select(q => q.Id).ToList());
             Assert.False(ServerUser.dailyQuestChangeAvailable);
             Assert.False(Ui.Click("DailyQuestItemView/changeButton"));
@@ -205,7 +145,7 @@ namespace LigaPirata.Tests
         public void Rate_app_after_ten_wins_opens_the_store_or_thanks_or_is_skipped_and_combo_banner_shows_once()
         {
             FirstStart();
-            ComboBanner(false);
+            ComboBannerShowed(false);
             PlayerPrefs.SetInt("matches_won", 10);
             ReEnter();
             Assert.True(Opened("RateAppWindow"));
@@ -295,9 +235,7 @@ namespace LigaPirata.Tests
             }
             Assert.Equal(new[] { "https://studio.example/ru/game_help", "vk://vk.com/examplecommunity", "https://studio.example", "https://partner.example" }, urls);
 
-            Engine.Reset();
-            FreshSingletons();
-            Engine.LoadScene(0);
+            Relaunch();
             Assert.True(Home());
             Assert.True(AudioManager.Instance.GetMute(Channel.Music) && AudioManager.Instance.GetMute(Channel.Voice));
             Click("HomePage/SettingsButton");
@@ -349,14 +287,13 @@ namespace LigaPirata.Tests
         public void Pages_turn_forward_one_at_a_time_and_back_along_the_way_they_came()
         {
             FirstStart();
-            void Show(string method) => typeof(MenuController).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Menu, null);
             Assert.NotNull(Ui.Find("Canvas/HomeBg"));
-            Show("ShowGameEventPage");
-            Show("ShowInfoPage");
+            CallMenu("ShowGameEventPage");
+            CallMenu("ShowInfoPage");
             Assert.True(OnPage("GameEventPage"));
             Assert.Equal(new[] { "HomePage", "GameEventPage" }, Turn.Select(p => p.name));
             Assert.True(Ui.Find("Canvas/HomeBg") == null && Ui.Find("Canvas/OtherBg") != null && Ui.Find("Canvas/TopBarView") != null);
-            Show("ShowInfoPage");
+            CallMenu("ShowInfoPage");
             Assert.True(OnPage("InfoPage"));
             Assert.Equal(new[] { "HomePage", "GameEventPage", "InfoPage" }, Turn.Select(p => p.name));
             Assert.Null(Ui.Find("Canvas/GameEventPage"));

@@ -4,11 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using GameServerStandIn;
-using Lanvedex;
 using Lanvedex.Network;
-using Lanvedex.Window;
 using StandIn.SignIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,38 +14,15 @@ using Xunit;
 
 namespace LigaPirata.Tests
 {
-    public class StartTests : FreshState, IDisposable
+    public class StartTests : TestWorld
     {
-        private readonly GameServer server = new GameServer();
         private readonly List<string> steps = new List<string>();
-
-        public StartTests()
-        {
-            FreshSingletons();
-            SignInService.User = null;
-            Application.IsQuitRequested = false;
-            Application.LastOpenedUrl = null;
-            server.Start(0);
-            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
-            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
-        }
-
-        void IDisposable.Dispose()
-        {
-            server.Stop();
-            SignInService.User = null;
-            Dispose();
-        }
-
-        private static DataManager DM => Singleton<DataManager>.Instance;
 
         // A new start of the program (the persistent folder stays).
         private void Restart()
         {
-            Engine.Reset();
-            FreshSingletons();
             steps.Clear();
-            Engine.LoadScene(0);
+            Relaunch();
         }
 
         // Runs frames until the condition holds, noting each preloader step shown.
@@ -57,33 +30,21 @@ namespace LigaPirata.Tests
         {
             return Engine.RunUntil(() =>
             {
-                var text = Ui.Find<Text>("PreloaderView/statusText")?.text;
+                var text = Text("PreloaderView/statusText");
                 if (!string.IsNullOrEmpty(text) && !steps.Contains(text))
                     steps.Add(text);
                 return until();
             }, frames);
         }
 
-        private static bool InMenu() => SceneManager.GetActiveScene().name == "Menu";
+        private static bool InMenu() => Engine.Scene == "Menu";
 
-        // The view or window is open and its Start has run (its buttons listen).
-        private bool NicknameAsked() { return Shown(() => steps.LastOrDefault() == "Input user nickname"); }
-        private bool Shown<T>(string name) where T : Component { return Shown(() => Ui.Find<T>(name) != null); }
-
-        private bool Shown(Func<bool> condition)
+        // The nickname view is open and its Start has run (its buttons listen).
+        private bool NicknameAsked()
         {
-            bool shown = Run(condition);
+            bool asked = Run(() => steps.LastOrDefault() == "Input user nickname");
             Engine.Step();
-            return shown;
-        }
-
-        private void FirstStartAsGuest(string nickname)
-        {
-            Engine.LoadScene(0);
-            Assert.True(NicknameAsked());
-            Ui.Type("InputNicknameView/inputField", nickname);
-            Assert.True(Ui.Click("InputNicknameView/okButton"));
-            Assert.True(Run(InMenu));
+            return asked;
         }
 
         [Fact]
@@ -94,7 +55,7 @@ namespace LigaPirata.Tests
             Ui.Type("InputNicknameView/inputField", "B");
             Assert.False(Ui.Click("InputNicknameView/okButton"));
             Ui.Type("InputNicknameView/inputField", "Bob_1");
-            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            Click("InputNicknameView/okButton");
             Assert.True(Run(InMenu));
 
             Assert.Equal("Bob_1", server.State.Users[DM.UserKey].nickname);
@@ -107,13 +68,14 @@ namespace LigaPirata.Tests
             Assert.True(DM.ChestTypes.Count > 0 && DM.DraftTypes.Count > 0 && DM.ShipTypes.Count > 0 && DM.SkinTypes.Count > 0);
             Assert.True(DM.Ships.Count > 0 && DM.Products.Count > 0);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ShipTypesBody")));
-            Assert.Equal("Loading...", Ui.Find<Text>("ScenePreloaderWindow/preloaderView/text").text);
+            Assert.Equal("Loading...", Text("ScenePreloaderWindow/preloaderView/text"));
         }
 
         [Fact]
         public void Second_start_uses_the_saved_key_and_the_cached_catalogs()
         {
-            FirstStartAsGuest("Bob_2");
+            GuestStart("Bob_2");
+            Assert.True(Run(InMenu));
             string key = DM.UserKey, alias = DM.UserInfo.Alias;
             int users = server.State.Users.Count;
 
@@ -135,7 +97,7 @@ namespace LigaPirata.Tests
             Engine.LoadScene(0);
             Assert.True(NicknameAsked());
             Assert.Equal("Anna", Ui.Find<InputField>("InputNicknameView/inputField").text);
-            Assert.True(Ui.Click("InputNicknameView/okButton"));
+            Click("InputNicknameView/okButton");
             Assert.True(Run(InMenu));
             var user = server.State.Users[DM.UserKey];
             Assert.Equal(("g1", "Anna", "anna@example.com"), (user.social_user_id, user.nickname, user.email));
@@ -154,8 +116,8 @@ namespace LigaPirata.Tests
         {
             server.Stop();
             Engine.LoadScene(0);
-            Assert.True(Shown<ErrorWindow>("ErrorWindow"));
-            Assert.Equal("error_0", Ui.Find<Text>("ErrorWindow/messageText").text);
+            Assert.True(Opened("ErrorWindow", 6000));
+            Assert.Equal("error_0", Text("ErrorWindow/messageText"));
             Assert.False(Ui.Click("ErrorWindow/okButton"));
 
             server.Start(server.Port);
@@ -171,9 +133,9 @@ namespace LigaPirata.Tests
             server.Settings.ApiEnabled = false;
             server.Settings.SystemMessage = "Closed for repairs";
             Engine.LoadScene(0);
-            Assert.True(Shown<MessageWindow>("MessageWindow"));
-            Assert.Equal("Closed for repairs", Ui.Find<Text>("MessageWindow/messageText").text);
-            Assert.True(Ui.Click("MessageWindow/okButton"));
+            Assert.True(Opened("MessageWindow", 6000));
+            Assert.Equal("Closed for repairs", Text("MessageWindow/messageText"));
+            Click("MessageWindow/okButton");
             Assert.True(Application.IsQuitRequested);
             Run(InMenu, 100);
             Assert.Empty(server.State.IssuedKeys);
@@ -185,8 +147,8 @@ namespace LigaPirata.Tests
         {
             server.Settings.AppVersion = "9.9.9";
             Engine.LoadScene(0);
-            Assert.True(Shown<ErrorWindow>("ErrorWindow"));
-            Assert.True(Ui.Click("ErrorWindow/okButton"));
+            Assert.True(Opened("ErrorWindow", 6000));
+            Click("ErrorWindow/okButton");
             Assert.StartsWith("market://", Application.LastOpenedUrl);
             Run(InMenu, 100);
             Assert.Empty(server.State.IssuedKeys);

@@ -5,73 +5,33 @@ using System.Linq;
 using GameServerStandIn;
 using Lanvedex;
 using Lanvedex.Game;
-using Lanvedex.Menu;
 using Lanvedex.Tutorial;
-using Lanvedex.Window;
-using StandIn.SignIn;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
 namespace LigaPirata.Tests
 {
-    public class TutorialTests : FreshState, IDisposable
+    public class TutorialTests : TestWorld
     {
-        private readonly GameServer server = new GameServer();
-
-        public TutorialTests()
-        {
-            FreshSingletons();
-            SignInService.User = null;
-            InputHandler.Enabled = true;
-            typeof(ComboBannerWindow).GetProperty("IsShowed").SetValue(null, false);
-            server.Start(0);
-            server.Settings.OpponentPolls = 0;
-            ObscuredConfig.Instance.ApiUrl = server.Url + "api";
-            ObscuredConfig.Instance.BundleUrl = server.Url + "bundles";
-        }
-
-        void IDisposable.Dispose()
-        {
-            server.Stop();
-            Dispose();
-            InputHandler.Enabled = true;
-        }
-
-        private static DataManager DM => Singleton<DataManager>.Instance;
-        private GameServerStandIn.TutorialSettings ServerSettings => server.State.Users[DM.UserKey].tutorial_settings;
-        private static string Text(string path) => Ui.Find<Text>(path)?.text;
-        private static string L(string key) => Localization.Instance.Get(key);
-        private static void Click(string path) { Assert.True(Ui.Click(path), path); }
-
-        private static bool Until(Func<bool> condition, int frames = 3000)
-        {
-            bool held = Engine.RunUntil(condition, frames);
-            Engine.Step(2);
-            return held;
-        }
+        private GameServerStandIn.TutorialSettings ServerSettings => ServerUser.tutorial_settings;
 
         // A guest's first start up to the Menu.
         private static void FirstStart()
         {
-            Engine.LoadScene(0);
-            Assert.True(Until(() => Text("PreloaderView/statusText") == "Input user nickname"));
-            Ui.Type("InputNicknameView/inputField", "Tom_8");
-            Click("InputNicknameView/okButton");
-            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Menu", 6000));
+            GuestStart("Tom_8");
+            Assert.True(Until(() => Engine.Scene == "Menu", 6000));
         }
 
-        // A start of a player the server knows (the device keeps the key) with these tutorial settings, on to the Menu.
+        // A start of a player the server knows with these tutorial settings, on to the Menu.
         private GameServerStandIn.User KnownStart(bool isUpgadeShip, bool isChestWithSkin, int chests = 1)
         {
-            var user = server.State.CreateUser(server.State.NewKey());
-            user.nickname = "Tom_8";
-            user.tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = (int)E_TutorialStatus.Skipped, is_end_help_newbie = true, is_upgade_ship = isUpgadeShip, is_chest_with_skin = isChestWithSkin };
-            user.chests[1] = chests;
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("user_key", user.ukey);
-            Engine.LoadScene(0);
+            var user = KnownStart(u =>
+            {
+                u.nickname = "Tom_8";
+                (u.tutorial_settings.main_status, u.tutorial_settings.is_upgade_ship, u.tutorial_settings.is_chest_with_skin) = ((int)E_TutorialStatus.Skipped, isUpgadeShip, isChestWithSkin);
+                u.chests[1] = chests;
+            });
             Assert.True(Until(() => Ui.Find("ComboBannerWindow/closeButton") != null, 6000));
             Click("ComboBannerWindow/closeButton");
             return user;
@@ -98,16 +58,6 @@ namespace LigaPirata.Tests
             Assert.True(Ui.Find<GameProcess>("GameProcess").IsTimePause);
         }
 
-        private static void Swap(int x1, int y1, int x2, int y2)
-        {
-            Assert.True(Ui.Press($"Cell {x1}-{y1}"));
-            Engine.Step();
-            Assert.True(Ui.Press($"Cell {x2}-{y2}"));
-            Engine.Step();
-            Ui.Release($"Cell {x2}-{y2}");
-            Engine.Step();
-        }
-
         [Fact]
         public void Main_tutorial_leads_the_tutorial_match_step_by_step_to_the_win_then_Completed_and_newbie_help()
         {
@@ -122,13 +72,13 @@ namespace LigaPirata.Tests
             Speaks(E_StepType.WaitStartRound_Collect3BladeChips);
             Waits();
             Assert.Null(Ui.Find("Cell 0-0"));
-            Swap(5, 4, 6, 4);
+            Drag("Cell 5-4", "Cell 6-4");
             Speaks(E_StepType.WaitStopAllChips_ShowAttackCounter);
             Taps(E_StepType.WaitStopAllChips_ShowAttackCounter);
             Speaks(E_StepType.Collect4CannonChips);
-            Swap(4, 3, 4, 4);
+            Drag("Cell 4-3", "Cell 4-4");
             Speaks(E_StepType.WaitStopAllChips_Collect3ShielChips);
-            Swap(3, 3, 4, 3);
+            Drag("Cell 3-3", "Cell 4-3");
             Speaks(E_StepType.WaitStopAllChips_ShowLakyChip);
             Taps(E_StepType.WaitStopAllChips_ShowLakyChip);
             Speaks(E_StepType.WaitEndRound);
@@ -180,10 +130,7 @@ namespace LigaPirata.Tests
         private static bool OpenChestAndListen()
         {
             foreach (var (y, pressed) in new[] { (-450, true), (250, true), (250, false) })
-            {
-                Engine.SetMouse(new Vector3(0, y, 0), pressed);
-                Engine.Step();
-            }
+                Mouse(0, y, pressed);
             Assert.True(Until(() => Ui.Find("OpenChestWindow/skipButton") != null));
             bool speaks = Until(() => Text("Character/MessageText") == L("tutorial_step_24"), 300);
             Assert.True(Until(() => Ui.Find("Character") == null));
@@ -201,7 +148,7 @@ namespace LigaPirata.Tests
             var skins = drops.Where(d => d.type == ReceivedItemType.Skin).ToList();
             drops.RemoveAll(skins.Contains);
             var user = KnownStart(true, false, 3);
-            typeof(MenuController).GetMethod("ShowGallaryChestsPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Ui.Find<MenuController>("MenuController"), null);
+            CallMenu("ShowGallaryChestsPage");
             Assert.True(Until(() => Ui.Find("ChestItemView") != null && Ui.Find("PagePreloaderWindow") == null));
 
             Assert.False(OpenChestAndListen());
