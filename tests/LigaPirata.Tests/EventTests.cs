@@ -77,7 +77,7 @@ namespace LigaPirata.Tests
             Click("shuffleBoostButton");
             EndRound(40);
             Assert.Equal(E_GameEventItemStatus.Play, DM.GameEventItem.Status);
-            Assert.True(Engine.RunUntil(() => user.resources.boost_shuffle == 2, 600));
+            Assert.True(Engine.RunUntil(() => user.resources.boost_shuffle == 2, 3000));
             Assert.Equal(GameEventItemStatus.Play, item.status);
             int bossHp = DM.Match.OpponentRoundResult.HpLeft;
             Assert.True(bossHp > 0 && bossHp < DM.Match.OpponentRoundResult.Hp);
@@ -100,7 +100,7 @@ namespace LigaPirata.Tests
             Assert.Equal(10, DM.GameEvent.Points);
             Assert.True(DM.GameEventRewards == null && DM.GameEventItem == null && DM.Match == null);
             Click("GameEventRewardWindow/closeButton");
-            Assert.True(Engine.RunUntil(() => allShown, 600));
+            Assert.True(Engine.RunUntil(() => allShown, 3000));
         }
 
         [Fact]

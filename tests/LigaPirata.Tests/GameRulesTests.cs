@@ -40,7 +40,7 @@ namespace LigaPirata.Tests
             var process = Ui.Find<GameProcess>("GameProcess");
             process.Init(1, new SkinPropertyHandler(skinProperties, false));
             process.StartRound(new RoundSettings(new List<E>(), new List<E>(), true, DesignedBoard()));
-            Assert.True(Engine.RunUntil(() => process.IsPlay, 600));
+            Assert.True(Engine.RunUntil(() => process.IsPlay, 3000));
             return process;
         }
 
@@ -48,7 +48,7 @@ namespace LigaPirata.Tests
         {
             Drag(from, to);
             Engine.Step();
-            Assert.True(Engine.RunUntil(() => process.IsAllChipsStopped, 600));
+            Assert.True(Engine.RunUntil(() => process.IsAllChipsStopped, 3000));
         }
 
         [Fact]

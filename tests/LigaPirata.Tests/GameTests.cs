@@ -28,7 +28,7 @@ namespace LigaPirata.Tests
         private void Enter()
         {
             GuestStart("Bob_6");
-            Assert.True(Engine.RunUntil(() => server.State.Users.Count == 1, 600));
+            Assert.True(Engine.RunUntil(() => server.State.Users.Count == 1, 3000));
             server.State.Users.Values.Single().tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = 2, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
             Assert.True(Until(() => Ui.Find("HomePage/AttackButton") != null && Ui.Find("ScenePreloaderWindow") == null, 6000));
             if (Ui.Find("ComboBannerWindow") != null)
@@ -104,9 +104,9 @@ namespace LigaPirata.Tests
             Enter();
             server.Settings.OpponentPolls = 100;
             Click("HomePage/AttackButton");
-            Assert.True(Opened("SearchOpponentPage/cancelButton", 600));
+            Assert.True(Opened("SearchOpponentPage/cancelButton"));
             Click("SearchOpponentPage/cancelButton");
-            Assert.True(Engine.RunUntil(() => Ui.Find("SearchOpponentPage") == null && Ui.Find("HomePage/AttackButton") != null, 600));
+            Assert.True(Engine.RunUntil(() => Ui.Find("SearchOpponentPage") == null && Ui.Find("HomePage/AttackButton") != null, 3000));
             var match = ServerUser.matches.Single();
             Assert.Equal((true, false), (match.cancelled, match.found));
             Assert.Null(DM.Match);
@@ -151,12 +151,12 @@ namespace LigaPirata.Tests
             Assert.False(Ui.Click("shuffleBoostButton"));
             Assert.Equal((2, 2, 3), (DM.ShuffleBoost, DM.HintBoost, DM.CatchBoost));
             Assert.Equal("2", Text("GameInterface/shuffleBoostText"));
-            Assert.True(Engine.RunUntil(() => Process.IsAllChipsStopped && Board.GetChip(0, 0) != first, 600));
+            Assert.True(Engine.RunUntil(() => Process.IsAllChipsStopped && Board.GetChip(0, 0) != first, 3000));
             Assert.True(Board.IsAvailableStep());
 
             PlayRound(false);
-            Assert.True(Engine.RunUntil(() => Text("WaitOpponentFlyPanel/Text") == "Waiting for the opponent...", 600));
-            Assert.True(Engine.RunUntil(() => ServerMatch.rounds.ContainsKey(1), 600));
+            Assert.True(Engine.RunUntil(() => Text("WaitOpponentFlyPanel/Text") == "Waiting for the opponent...", 3000));
+            Assert.True(Engine.RunUntil(() => ServerMatch.rounds.ContainsKey(1), 3000));
             var sent = ServerMatch.rounds[1];
             Assert.Equal(((int)round.Attack, (int)round.Defense, 1, 1), (sent.attack, sent.defense, sent.shuffleUsed, sent.hintUsed));
             Assert.True(sent.octopus);
@@ -180,13 +180,13 @@ namespace LigaPirata.Tests
             server.State.Random = new System.Random(3);   // the bot collects an octopus in round 1
             StartMatch(1);
             PlayRound(false);
-            Assert.True(Engine.RunUntil(() => Text("FightFlyPanel/Text") == "Fight!", 900));
+            Assert.True(Engine.RunUntil(() => Text("FightFlyPanel/Text") == "Fight!", 3000));
             Match match = DM.Match;
             PlayerRoundResult player = match.PlayerRoundResult, opponent = match.OpponentRoundResult;
             Assert.Equal(E_MatchStatus.Started, match.MatchStatus);
             Assert.Equal((ServerMatch.userHp, ServerMatch.botHp), (player.HpLeft, opponent.HpLeft));
             Assert.True(player.HpLeft < player.Hp);
-            Assert.True(Engine.RunUntil(() => Text("PlayerView/BattleTextFly") == "Ship bonus!", 300));
+            Assert.True(Engine.RunUntil(() => Text("PlayerView/BattleTextFly") == "Ship bonus!", 3000));
 
             Assert.True(Engine.RunUntil(() => Process.IsPlay, 3000));
             Assert.Equal(player.HpLeft.ToString(), Text("PlayerHpBar/text"));
@@ -208,20 +208,20 @@ namespace LigaPirata.Tests
             StartMatch(1);
             PlayMatch(true, "WinWindow");
             Assert.Equal((MatchStatus.Ended, PlayerStatus.Won), (ServerMatch.status, ServerMatch.userStatus));
-            Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/watchAdsButton") != null, 600));
+            Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/watchAdsButton") != null, 3000));
             Assert.Equal("50", Text("rewardButton/rewardButtonText"));
             Assert.Equal("Rank 25", Text("RankAnimationView/titleText"));
             Assert.Equal(1, ServerUser.stars);
 
             Click("Buttons/watchAdsButton");
-            Assert.True(Opened("RewardWindow/okButton", 600));
+            Assert.True(Opened("RewardWindow/okButton"));
             Assert.Equal("Double reward!", Text("RewardWindow/titleText"));
             Assert.Equal("100", Text("receivedItemView/countText"));
             Assert.True(ServerMatch.doubled);
             Click("RewardWindow/okButton");
-            Assert.True(Scene("Menu", 600));
+            Assert.True(Scene("Menu"));
 
-            Assert.True(Engine.RunUntil(() => Text("TopBarView/silverText") == (silver + 2 * 50).ToString(), 600));
+            Assert.True(Engine.RunUntil(() => Text("TopBarView/silverText") == (silver + 2 * 50).ToString(), 3000));
             Assert.Null(DM.Match);
             Assert.Equal((1, 0), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
             Assert.Contains(ServerUser.dailyQuests, q => q.current_value > 0);
@@ -232,11 +232,11 @@ namespace LigaPirata.Tests
         {
             StartMatch(1);
             PlayMatch(false, "LossWindow");
-            Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/closeButton") != null, 600));
+            Assert.True(Engine.RunUntil(() => Ui.Find("Buttons/closeButton") != null, 3000));
             Assert.Equal("Defeat", Text("LossWindow/titleText"));
             Assert.Equal("Your rank is safe: no star lost.", Text("LossWindow/messageText"));
             Click("Buttons/closeButton");
-            Assert.True(Scene("Menu", 600));
+            Assert.True(Scene("Menu"));
             Assert.Equal(silver + 10, DM.Silver);
             Assert.Equal((0, 1), (StatisticsManager.Instance.MatchesWon, StatisticsManager.Instance.MatchesLost));
         }

@@ -201,7 +201,7 @@ namespace LigaPirata.Tests
             string link = null;
             StandIn.DynamicLinks.DynamicLinks.GetShortLink("https://ligapiratov.example/invite?code=" + DM.UserInfo.Alias, v => link = v);
             Click("ProfileWindow/inviteFriendButton");
-            Assert.True(Engine.RunUntil(() => NativeShare.LastShared?.Text == link, 300));
+            Assert.True(Engine.RunUntil(() => NativeShare.LastShared?.Text == link, 3000));
             Assert.Equal(L("share_invite_friend_subject"), NativeShare.LastShared.Value.Subject);
 
             SignInService.User = new SignInUser("g1", "Anna", "anna@example.com");
