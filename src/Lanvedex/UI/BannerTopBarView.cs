@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,56 +6,25 @@ namespace Lanvedex.UI
     /// <summary>
     /// Баннер текущего игрового события на верхней панели.
     /// </summary>
-    public class BannerTopBarView : MonoBehaviour
+    public class BannerTopBarView : InfoTopBarView
     {
         #region Inspector Fields
 
-        [SerializeField]
-        private Button button;
         [SerializeField]
         private Image image;
 
         #endregion
 
-        #region Fields
-
-        public Action onClicked;
-
-        #endregion
-
-        #region MonoBehaviour Methods
-
-        private void Start()
-        {
-            button.onClick.AddListener(button_OnClick);
-        }
-
-        #endregion
-
         #region Methods
 
-        public void Show()
+        public override void Show()
         {
-            gameObject.SetActive(true);
+            base.Show();
 
             if (DataManager.Instance.GameEvent != null)
             {
                 image.sprite = GameEventResources.GetBannerTopBarSprite(DataManager.Instance.GameEvent.Id);
             }
-        }
-
-        public void Hide()
-        {
-            gameObject.SetActive(false);
-        }
-
-        #endregion
-
-        #region Events Methods
-
-        private void button_OnClick()
-        {
-            onClicked?.Invoke();
         }
 
         #endregion

@@ -33,7 +33,7 @@ namespace Lanvedex.UI
 
         #region Methods
 
-        public void Show()
+        public virtual void Show()
         {
             gameObject.SetActive(true);
         }
