@@ -3,6 +3,7 @@
 // profile, settings, game event / info pages with Back and Escape; the page turn rules and DataManager's collect methods.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
@@ -139,6 +140,25 @@ namespace LigaPirata.Tests
             Assert.Null(DM.DailyQuestRewards);
             Click("RewardWindow/okButton");
             Assert.True(Home());
+        }
+
+        [Fact]
+        public void Menu_entry_in_russian_under_a_russian_culture_keeps_the_server_dates()
+        {
+            var cultures = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
+            try
+            {
+                PlayerPrefs.SetInt("language", (int)SystemLanguage.Russian);
+                FirstStart();
+                Assert.Equal("Ранг 25", Text("RankView/titleText"));
+                Assert.Equal(server.State.EventStart.AddDays(server.State.Catalog.game_event.days), DM.GameEvent.EndDate);
+                Assert.Equal(server.State.SeasonEnd, DM.Season.EndDate);
+            }
+            finally
+            {
+                (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = cultures;
+            }
         }
 
         [Fact]

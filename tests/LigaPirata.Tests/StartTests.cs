@@ -63,7 +63,7 @@ namespace LigaPirata.Tests
             Assert.Single(server.State.Users[DM.UserKey].sessions);
             Assert.Equal(new[] { "Receiving settings", "Receiving user key", "Create guest user", "Input user nickname" }, steps.Take(4));
             Assert.Contains("Receiving skins", steps);
-            Assert.Contains("Download localization/english: 0.0%", steps);
+            Assert.Contains($"Download localization/english: {0f:F1}%", steps);
             Assert.Equal("Initialize purchasing", steps.Last());
             Assert.True(DM.ChestTypes.Count > 0 && DM.DraftTypes.Count > 0 && DM.ShipTypes.Count > 0 && DM.SkinTypes.Count > 0);
             Assert.True(DM.Ships.Count > 0 && DM.Products.Count > 0);

@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Networking;
 
@@ -103,7 +104,7 @@ namespace Lanvedex.Network
                 isParsed = true;
                 try
                 {
-                    json = JObject.Parse(UnityWebRequest.downloadHandler.text ?? "");
+                    json = JsonConvert.DeserializeObject<JObject>(UnityWebRequest.downloadHandler.text ?? "", new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
                     if (json["code"] == null)
                     {
                         json = null;
