@@ -72,6 +72,7 @@ namespace Lanvedex
             {
                 spawnedObjects.Remove(obj);
                 obj.SetActive(false);
+                obj.transform.SetParent(null, false);
                 pooledObjects[prefab].Add(obj);
             }
             else

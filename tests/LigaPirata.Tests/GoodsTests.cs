@@ -261,6 +261,9 @@ namespace LigaPirata.Tests
             Click("SkinItemView/button#2");
             Assert.NotNull(Ui.Find("ShipInfoPage/applySkinButton"));
             Assert.Null(Ui.Find("ShipInfoPage/sellSkinButton"));
+
+            ShipPage(1, "ShipInfoPage");
+            Assert.Equal(new[] { 2, 1 }.Select(SkinTypeResources.GetNameQuotes), Ui.FindAll("SkinItemView/nameText").Select(go => go.GetComponent<Text>().text));
         }
 
         [Fact]
