@@ -1,8 +1,9 @@
 // The host example: does the engine's part. Starts the engine stand-in on the first scene (Start) with the game loaded,
 // runs frames in real time, prints the screen when it changes and the game's log, and reads commands on stdin:
-//   click NAME | type NAME TEXT | toggle NAME | press NAME | release NAME | key Escape | wait SECONDS | screen | sprites | quit
+//   click NAME | type NAME TEXT | toggle NAME | press NAME | release NAME | key Escape | wait SECONDS | screen | sprites |
+//   pause | resume (the app switched away and back) | quit
 // NAME may be a path tail (InputNicknameView/okButton) and, except in type, hold spaces (press Cell 5-4). End of input
-// quits. It holds no layout and no game logic.
+// quits, as does the game's Application.Quit. It holds no layout and no game logic.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -46,13 +47,15 @@ public static class Program
                     case "wait": waitUntil = clock.Elapsed.TotalSeconds + double.Parse(name, System.Globalization.CultureInfo.InvariantCulture); break;
                     case "screen": Console.WriteLine("--- screen ---\n" + Ui.Screen()); break;
                     case "sprites": Console.Write("--- sprites ---\n" + Ui.Sprites()); break;
+                    case "pause": Engine.ApplicationPause(true); break;
+                    case "resume": Engine.ApplicationPause(false); break;
                     case "quit": return;
                     case "": break;
                     default: Console.WriteLine("unknown command: " + command); break;
                 }
                 Console.WriteLine((done ? "> " : "> not found or not clickable: ") + command);
             }
-            if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil)
+            if (Application.IsQuitRequested || commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil)
                 return;
             Thread.Sleep((int)(Engine.DeltaTime * 1000));
         }

@@ -20,6 +20,9 @@ namespace GameServerStandIn
         private Api api;
         private Bundles bundles;
 
+        // One line per API call answered: the method and the answer's code.
+        public event Action<string> onCall;
+
         public GameState State { get; private set; }
         public ServerSettings Settings => State.Settings;
         public string Url { get; private set; }
@@ -153,6 +156,7 @@ namespace GameServerStandIn
                 answer["code"] = 400;
                 answer["message"] = "Bad request: " + e.Message;
             }
+            onCall?.Invoke(method + " " + answer["code"]);
             return answer.ToString(Formatting.None);
         }
     }

@@ -17,6 +17,7 @@ namespace GameServerStandIn
                 port = p;
 
             var server = new GameServer();
+            server.onCall += Console.WriteLine;
             server.Start(port, catalog, bundles);
             var s = server.Settings;
             if (Flag(args, "api-disabled"))

@@ -236,6 +236,23 @@ namespace LigaPirata.Tests
         }
 
         [Fact]
+        public void The_analytics_session_ends_on_pause_and_starts_again_on_a_resume_after_five_minutes_away()
+        {
+            FirstStart();
+            Assert.True(Until(() => ServerUser.sessions.Count == 1));
+            Engine.ApplicationPause(true);
+            Assert.True(Until(() => ServerUser.sessions.Count == 0));
+            Engine.ApplicationPause(false);
+            Assert.False(Until(() => ServerUser.sessions.Count > 0, 300));
+
+            Engine.ApplicationPause(true);
+            Engine.Step((int)(301 / Engine.DeltaTime));
+            Engine.ApplicationPause(false);
+            Assert.True(Until(() => ServerUser.sessions.Count == 1));
+            Assert.NotNull(Ui.Find("Canvas/HomePage"));
+        }
+
+        [Fact]
         public void Settings_toggles_mute_the_channels_and_persist_links_open_and_the_version_shows()
         {
             FirstStart();

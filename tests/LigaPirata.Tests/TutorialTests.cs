@@ -51,6 +51,12 @@ namespace LigaPirata.Tests
             Click("BlockoutButton");
         }
 
+        // The step's cloud shows its hint while the captain's voice plays (the step goes on when the voice ends).
+        private static void Shows(E_StepType step)
+        {
+            Assert.True(Until(() => Text("Cloud/Text") == L("tutorial_step_clode_" + (int)step)), step.ToString());
+        }
+
         // Without the player's action the step does not go on (the round time stands still).
         private static void Waits()
         {
@@ -82,6 +88,8 @@ namespace LigaPirata.Tests
             Speaks(E_StepType.WaitStopAllChips_ShowLakyChip);
             Taps(E_StepType.WaitStopAllChips_ShowLakyChip);
             Speaks(E_StepType.WaitEndRound);
+            Shows(E_StepType.SpeakAndShowAttack);
+            Shows(E_StepType.SpeakAndShowDefense);
             Speaks(E_StepType.SpeakBattleInfo);
             Speaks(E_StepType.WaitEndBattle);
             Speaks(E_StepType.WaitStartRound_UseCleanBoost);

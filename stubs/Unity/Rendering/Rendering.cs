@@ -1,4 +1,7 @@
 // Stand-in of Unity's renderers, particle system, camera and audio components: they keep their state, nothing is drawn or heard.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -68,20 +71,32 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
+        // Clips are blank placeholders: one played once (or as a one-shot) lasts this long in game time.
+        internal const double BlankClipLength = 2;
+
         private float volumeValue = 1f;
+        private bool playing;
+        private double playEnd;
+        private readonly List<(AudioClip clip, double end)> oneShots = new List<(AudioClip, double)>();
 
         public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
+        public bool isPlaying { get { return playing && (loop || Runtime.time < playEnd); } }
         public bool loop { get; set; }
         public bool mute { get; set; }
         public float time { get; set; }
         public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
 
-        // Clips are blank placeholders without length: a clip played once ends at once, a looping one plays on.
-        public void Play() { isPlaying = clip != null && loop; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; time = 0f; }
-        public void PlayOneShot(AudioClip clip) { }
+        public void Play() { playing = clip != null; playEnd = Runtime.time + BlankClipLength; }
+        public void Pause() { playing = false; }
+        public void Stop() { playing = false; time = 0f; }
+        public void PlayOneShot(AudioClip clip) { oneShots.Add((clip, Runtime.time + BlankClipLength)); }
+
+        // What it plays now: its clip, then the one-shots not yet over.
+        internal IEnumerable<AudioClip> Playing()
+        {
+            oneShots.RemoveAll(shot => shot.end <= Runtime.time);
+            return (isPlaying ? new[] { clip } : new AudioClip[0]).Concat(oneShots.Select(shot => shot.clip));
+        }
     }
 
     public class AudioListener : Behaviour { }

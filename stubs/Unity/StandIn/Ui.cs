@@ -87,8 +87,9 @@ namespace UnityEngine.StandIn
                         sb.Append("toggle ").Append(label).Append(toggle.isOn ? ": on" : ": off").Append('\n');
                     else if (c is Button button && button.interactable)
                         sb.Append("button ").Append(label).Append('\n');
-                    else if (c is AudioSource audio && audio.isPlaying && !audio.mute)
-                        sb.Append("audio ").Append(label).Append(": ").Append(audio.clip.name).Append('\n');
+                    else if (c is AudioSource audio && !audio.mute)
+                        foreach (AudioClip clip in audio.Playing())
+                            sb.Append("audio ").Append(label).Append(": ").Append(clip.name).Append('\n');
                 }
             }
             return sb.ToString();
