@@ -234,12 +234,12 @@ namespace GameServerStandIn
             return new { user = player, opponent = bot, match_status = m.status, reward_silver = m.status == MatchStatus.Started ? 0 : m.rewardSilver };
         }
 
-        /// <summary>The match is over: silver reward and stars (a win series gives one more, low ranks keep their stars on a loss).</summary>
+        /// <summary>The match is over: silver reward (none for a left one) and stars (a win series gives one more, low ranks keep their stars on a loss).</summary>
         private void EndMatch(User user, MatchState m)
         {
             var s = C.season;
             state.CheckSeason();
-            m.rewardSilver = m.userStatus == PlayerStatus.Won ? C.match.reward_silver_win : m.userStatus == PlayerStatus.Draw ? C.match.reward_silver_draw : C.match.reward_silver_loss;
+            m.rewardSilver = m.status == MatchStatus.Disconnection ? 0 : m.userStatus == PlayerStatus.Won ? C.match.reward_silver_win : m.userStatus == PlayerStatus.Draw ? C.match.reward_silver_draw : C.match.reward_silver_loss;
             user.resources.silver += m.rewardSilver;
             if (m.userStatus != PlayerStatus.Won)
             {

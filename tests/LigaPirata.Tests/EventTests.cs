@@ -2,7 +2,6 @@
 // stand-in started here (Attack -> boss card -> rounds -> WinBossWindow / LossBossWindow -> event rewards on home, or
 // PvP when the server has no event); TrainingMatchBehavior's round rules and a match from DataManager.CreateTrainingMatch.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
@@ -157,8 +156,6 @@ namespace LigaPirata.Tests
             Assert.Empty(user.eventItems);
             Assert.Equal(DM.Match.OpponentInfo.Nickname, Text("OpponentView/nicknameText"));
         }
-
-        private static void Run(IEnumerator coroutine) { while (coroutine.MoveNext()) { } }
 
         private static MatchRoundResult Play(TrainingMatchBehavior behavior, Round round, int number, int attack, int defense, params E_ChipType[] buffs)
         {

@@ -69,6 +69,14 @@ namespace LigaPirata.Tests
             Engine.Step();
         }
 
+        // Runs a coroutine to its end at once (nested ones too), outside the frame loop.
+        protected static void Run(IEnumerator coroutine)
+        {
+            while (coroutine.MoveNext())
+                if (coroutine.Current is IEnumerator inner)
+                    Run(inner);
+        }
+
         // A new program on the same device (the persistent folder stays): the game's plain singletons start again.
         protected static void Relaunch()
         {

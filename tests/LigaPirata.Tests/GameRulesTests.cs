@@ -1,6 +1,5 @@
 // Issue 6: the rules the match rests on: GameProcess scoring and combos on a board dealt from given chips (the GameProcess and
 // CameraController of the Game scene file), SkinPropertyHandler, the next round's settings, Match results.
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -99,13 +98,6 @@ namespace LigaPirata.Tests
             var chances = skin.GetBuffChances(new List<E> { E.HeartBuff, E.ScatterBuff });
             Assert.Equal(new[] { 0.3f, 0.1f, 0f, 0f, 0f }, new[] { E.HeartBuff, E.ScatterBuff, E.SpyglassBuff, E.OctopusBuff, E.ParrotBuff }.Select(t => chances[t]));
             Assert.Equal((45, 30), (skin.GetBuffHeartHp(), plain.GetBuffHeartHp()));
-        }
-
-        private static void Run(IEnumerator coroutine)
-        {
-            while (coroutine.MoveNext())
-                if (coroutine.Current is IEnumerator inner)
-                    Run(inner);
         }
 
         // PvP and training share the rule: scatter and spyglass always, the heart once HP is lost, octopus and parrot except

@@ -59,6 +59,7 @@ namespace LigaPirata.Tests
             Show("ShowGallaryChestsPage");
             var chestView = Ui.Find<Lanvedex.Menu.GallaryChests.ChestItemView>("ChestItemView");
             Assert.Equal(2, chestView.Count);
+            Assert.Equal("Drag a chest here to open it", Text("DragArea/dragAreaText"));
 
             Mouse(0, -450, true);
             Mouse(0, 250, true);
@@ -95,6 +96,7 @@ namespace LigaPirata.Tests
             }
             Assert.Equal(0, DM.Chests[1].Count);
             Assert.Null(Ui.Find("ChestItemView"));
+            Assert.Equal("No chests yet. Win battles or visit the store!", Text("GallaryChestsPage/noChestsText"));
         }
 
         // Adds until the window's add button goes (the most the player can afford), then buys.

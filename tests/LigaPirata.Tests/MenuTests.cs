@@ -79,6 +79,7 @@ namespace LigaPirata.Tests
 
             Assert.Equal(MatchStatus.Disconnection, ServerUser.matches.Single().status);
             Assert.Equal((silver + 100, gold + 7), (DM.Silver, DM.Gold));
+            Assert.Equal(DM.Silver, ServerUser.resources.silver);
             Assert.Equal((silver + 100).ToString(), Text("TopBarView/silverText"));
             Assert.Equal("Bob_4", Text("HomePage/NicknameText"));
             Assert.Equal(ShipTypeResources.GetName(DM.CurrShip.Key, 1, DM.CurrShip.CurrSkin.TypeId), Text("HomePage/ShipNameText"));
@@ -166,7 +167,8 @@ namespace LigaPirata.Tests
         {
             FirstStart();
             ComboBannerShowed(false);
-            PlayerPrefs.SetInt("matches_won", 10);
+            for (int won = 0; won < 10; won++)
+                StatisticsManager.Instance.AddMatchResult(E_PlayerStatus.Won);
             ReEnter();
             Assert.True(Opened("RateAppWindow"));
             Assert.False(Ui.Click("RateAppWindow/rateButton"));

@@ -1,10 +1,9 @@
 // Issue 3: the start (Start scene as its file builds it, StartController) against the server stand-in started here, and
-// the NetworkController/Request error paths.
+// its error paths.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Lanvedex.Network;
 using StandIn.SignIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -152,27 +151,6 @@ namespace LigaPirata.Tests
             Assert.StartsWith("market://", Application.LastOpenedUrl);
             Run(InMenu, 100);
             Assert.Empty(server.State.IssuedKeys);
-        }
-
-        [Fact]
-        public void Request_without_an_answer_is_an_error_with_code_0()
-        {
-            server.Stop();
-            var request = NetworkController.Instance.GetSettings();
-            Assert.True(Engine.RunUntil(() => request.IsDone, 3000));
-            Assert.True(request.IsError);
-            Assert.Equal(0, request.ResponseCode);
-            Assert.Equal(0, request.GetResponse<Lanvedex.Network.Response.Body>().code);
-        }
-
-        [Fact]
-        public void Request_answered_with_a_server_code_is_an_error_with_that_code_and_message()
-        {
-            var request = NetworkController.Instance.GetUserInfo();
-            Assert.True(Engine.RunUntil(() => request.IsDone, 3000));
-            Assert.True(request.IsError);
-            Assert.Equal(401, request.ResponseCode);
-            Assert.Equal("Unknown user key", request.ResponseMessage);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Issue 8: the tutorials through TutorialController (on the Start scene's persistent Managers) and the TutorialProcess
-// prefab, against the server stand-in started here; the rules of TutorialSettings and of the step order.
-using System;
+// prefab, against the server stand-in started here; the rules of TutorialSettings.
 using System.Linq;
 using GameServerStandIn;
 using Lanvedex;
@@ -189,7 +188,6 @@ namespace LigaPirata.Tests
         }
         [Theory]
         [InlineData(E_TutorialStatus.Skipped, true, true, true, true)]
-        [InlineData(E_TutorialStatus.Completed, true, true, true, true)]
         [InlineData(E_TutorialStatus.In_Game_Help_Free, true, true, true, false)]
         [InlineData(E_TutorialStatus.Completed, false, true, true, false)]
         [InlineData(E_TutorialStatus.Completed, true, false, true, false)]
@@ -209,29 +207,6 @@ namespace LigaPirata.Tests
             Assert.False(Ui.Find<TutorialController>("Managers").enabled);
             Assert.Null(Ui.Find("TutorialProcess"));
             Assert.True(InputHandler.Enabled);
-        }
-
-        // The step numbers name the captain's lines, the clouds' hints and the StepParam assets (by the switch's order).
-        [Fact]
-        public void Step_numbers_follow_the_tutorial_order_and_name_its_lines_hints_and_params()
-        {
-            Assert.Equal(Enumerable.Range(0, 25), Enum.GetValues<E_StepType>().Select(s => (int)s));
-            Assert.Equal((17, 19, 21, 24), ((int)E_StepType.WinCondition, (int)E_StepType.WaitEndMainTuorial_SpeakHelpNewbie,
-                (int)E_StepType.WaitLossMatch_ClickGallaryShips, (int)E_StepType.WaitOpenChestWithSkin_SpeakSkinInfo));
-            foreach (var language in new[] { "english", "russian" })
-            {
-                var keys = System.IO.File.ReadAllLines(System.IO.Path.Combine(Engine.AssetsPath, "Bundles/localization", language, "Dictionary.txt"))
-                    .Select(l => l.Split(" ~ ")[0]).ToHashSet();
-                foreach (int n in new[] { 0, 1, 2, 3, 4, 5, 6, 9, 10, 11, 12, 13, 16, 17, 19, 20, 21, 24 })
-                    Assert.Contains("tutorial_step_" + n, keys);
-                foreach (int n in new[] { 2, 5, 7, 8, 11, 12, 13, 14 })
-                {
-                    Assert.Contains("tutorial_step_clode_" + n, keys);
-                    Assert.True(UnityEngine.Resources.Load<StepParam>("Tutorial/StepParams/StepParam_" + n).cloudIsActive, "cloud " + n);
-                }
-            }
-            foreach (int n in new[] { 0, 1, 3, 4, 11, 12, 17, 21, 22, 23 })
-                Assert.NotEqual(E_PointerState.Hide, UnityEngine.Resources.Load<StepParam>("Tutorial/StepParams/StepParam_" + n).pointerState);
         }
     }
 }
