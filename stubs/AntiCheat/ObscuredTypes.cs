@@ -7,7 +7,7 @@ using UnityEngine;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>, IComparable<ObscuredInt>
+    public struct ObscuredInt : IEquatable<ObscuredInt>
     {
         private int currentCryptoKey;
         private int hiddenValue;
@@ -26,19 +26,17 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.GetDecrypted(); }
         public static ObscuredInt operator ++(ObscuredInt input) { return new ObscuredInt(input.GetDecrypted() + 1); }
-        public static ObscuredInt operator --(ObscuredInt input) { return new ObscuredInt(input.GetDecrypted() - 1); }
         public static bool operator ==(ObscuredInt a, ObscuredInt b) { return a.GetDecrypted() == b.GetDecrypted(); }
         public static bool operator !=(ObscuredInt a, ObscuredInt b) { return a.GetDecrypted() != b.GetDecrypted(); }
 
         public bool Equals(ObscuredInt other) { return GetDecrypted() == other.GetDecrypted(); }
         public override bool Equals(object obj) { return obj is ObscuredInt other && Equals(other); }
-        public int CompareTo(ObscuredInt other) { return GetDecrypted().CompareTo(other.GetDecrypted()); }
         public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
         public override string ToString() { return GetDecrypted().ToString(); }
     }
 
     [Serializable]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>, IComparable<ObscuredFloat>
+    public struct ObscuredFloat : IEquatable<ObscuredFloat>
     {
         private int currentCryptoKey;
         private int hiddenValue;
@@ -55,14 +53,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.GetDecrypted(); }
-        public static ObscuredFloat operator ++(ObscuredFloat input) { return new ObscuredFloat(input.GetDecrypted() + 1f); }
-        public static ObscuredFloat operator --(ObscuredFloat input) { return new ObscuredFloat(input.GetDecrypted() - 1f); }
-        public static bool operator ==(ObscuredFloat a, ObscuredFloat b) { return a.GetDecrypted() == b.GetDecrypted(); }
-        public static bool operator !=(ObscuredFloat a, ObscuredFloat b) { return a.GetDecrypted() != b.GetDecrypted(); }
 
         public bool Equals(ObscuredFloat other) { return GetDecrypted().Equals(other.GetDecrypted()); }
         public override bool Equals(object obj) { return obj is ObscuredFloat other && Equals(other); }
-        public int CompareTo(ObscuredFloat other) { return GetDecrypted().CompareTo(other.GetDecrypted()); }
         public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
         public override string ToString() { return GetDecrypted().ToString(); }
     }

@@ -23,7 +23,6 @@ namespace GameServerStandIn
         {
             m.status = MatchStatus.Disconnection;
             m.userStatus = PlayerStatus.Lost;
-            m.finishedOnServer = true;
             EndMatch(user, m);
         }
 

@@ -147,12 +147,12 @@ namespace GameServerStandIn
 
         public object SetUserInfo(Call c)
         {
-            var user = c.User();
-            user.appVersion = c.Str("appVersion");
-            user.bundleVersion = c.Int("bundleVersion");
-            user.language = c.Str("language");
-            user.deviceId = c.Str("deviceId");
-            user.platform = c.Int("platform");
+            c.User();
+            c.Str("appVersion");
+            c.Int("bundleVersion");
+            c.Str("language");
+            c.Str("deviceId");
+            c.Int("platform");
             return null;
         }
 

@@ -71,7 +71,7 @@ namespace GameServerStandIn
         public PlayerStatus userStatus = PlayerStatus.Live;
         public int userHp, userHpMax, botHp, botHpMax;
         public int rewardSilver;
-        public bool doubled, finishedOnServer;
+        public bool doubled;
         public Dictionary<int, RoundState> rounds = new Dictionary<int, RoundState>();
     }
 
@@ -82,8 +82,6 @@ namespace GameServerStandIn
         public int social_type;
         public bool is_cheat, is_legend_achievement;
         public TutorialSettings tutorial_settings = new TutorialSettings();
-        public string appVersion, language, deviceId;
-        public int bundleVersion, platform;
 
         public Resources resources = new Resources();
         public List<ShipState> ships = new List<ShipState>();

@@ -12,7 +12,6 @@ namespace StandIn.SignIn
         public string Id { get; }
         public string Name { get; }
         public string Email { get; }
-        public string Token { get { return "token-" + Id; } }
 
         public SignInUser(string id, string name, string email)
         {

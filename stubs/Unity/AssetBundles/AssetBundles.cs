@@ -12,14 +12,12 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public struct Hash128 : IEquatable<Hash128>
+    public struct Hash128
     {
         private readonly ulong u64_0;
         private readonly ulong u64_1;
 
         public Hash128(ulong u64_0, ulong u64_1) { this.u64_0 = u64_0; this.u64_1 = u64_1; }
-
-        public bool isValid { get { return u64_0 != 0 || u64_1 != 0; } }
 
         // Up to 32 hex digits (shorter strings are padded with zeros on the right).
         public static Hash128 Parse(string hashString)
@@ -27,13 +25,6 @@ namespace UnityEngine
             string hex = new string((hashString ?? "").TakeWhile(Uri.IsHexDigit).Take(32).ToArray()).PadRight(32, '0');
             return new Hash128(ulong.Parse(hex.Substring(0, 16), NumberStyles.HexNumber), ulong.Parse(hex.Substring(16), NumberStyles.HexNumber));
         }
-
-        public override string ToString() { return u64_0.ToString("x16") + u64_1.ToString("x16"); }
-        public bool Equals(Hash128 other) { return u64_0 == other.u64_0 && u64_1 == other.u64_1; }
-        public override bool Equals(object obj) { return obj is Hash128 other && Equals(other); }
-        public override int GetHashCode() { return HashCode.Combine(u64_0, u64_1); }
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 
     public class AssetBundle : Object
@@ -107,8 +98,6 @@ namespace UnityEngine.Networking
     public static class UnityWebRequestAssetBundle
     {
         // Bundles are not cached here: hash, version and crc are accepted as Unity takes them, and the bundle is always downloaded.
-        public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0u); }
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) { return Create(uri, crc); }
         public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) { return Create(uri, crc); }
         public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc = 0) { return Create(uri, crc); }
 

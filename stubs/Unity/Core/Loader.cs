@@ -1,18 +1,4 @@
-// Stand-in of Unity's scene/prefab/asset deserialization: builds objects from the plain JSON files under src/Assets
-// (format in stubs/Unity/FORMAT.md). In short:
-//   scene  = {"objects":[OBJECT,...]}              prefab = OBJECT             asset = {"type":"Full.Or.Short","fields":{..}}
-//   OBJECT = {"name":"X","active":true,"tag":"T","layer":5,"localPosition":[x,y,z],"anchoredPosition":[x,y],"sizeDelta":[w,h],
-//             "components":["Button",{"type":"Lanvedex.Window.ErrorWindow","enabled":true,"fields":{"name":VALUE}}],
-//             "children":[OBJECT,...]}
-//   VALUE  = number | string | bool | enum name or number | [elements] | {"field":VALUE} (struct or [Serializable] class;
-//            [x,y,z]/[r,g,b,a] also fill a struct in field order) | reference (for Object-typed fields):
-//            "#Top/Child/Grandchild" (object in the same file, from its top level), "." / "./Child/.." (from the object
-//            holding the component), "@Resources/Path" (prefab root, or the asset of the field's type).
-//   A reference to an object gives it (GameObject field) or its component of the field's type.
-// After the file's values, auto-wiring: each public/[SerializeField] GameObject or Component field left null gets a child
-// object named after the field holding that component (recursively, each type once per branch; not Animator, not abstract
-// types); then Unity's defaults: "" strings, empty arrays/lists, new UnityEvents and [Serializable] classes.
-// Every object is built with a RectTransform; a Selectable gets an Image (its target graphic) when the object has none.
+// Stand-in of Unity's scene/prefab/asset deserialization from the plain JSON files under src/Assets (format: stubs/Unity/FORMAT.md).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -17,10 +17,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static void LoadScene(int sceneBuildIndex) { Scenes.Request(Scenes.NameOf(sceneBuildIndex)); }
-        public static void LoadScene(string sceneName) { Scenes.Request(sceneName); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Scenes.Request(Scenes.NameOf(sceneBuildIndex)); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Scenes.Request(sceneName); }
         public static Scene GetActiveScene() { return new Scene(Scenes.active, Scenes.BuildList().IndexOf(Scenes.active)); }
     }
 }

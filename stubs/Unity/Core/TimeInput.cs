@@ -1,5 +1,5 @@
 // Stand-in of Unity's Time (a fixed step per frame, simulated clock) and Input (mouse/touch and keys set by the host or
-// a test through UnityEngine.StandIn.Engine; the Down/Up edges last one frame).
+// a test through UnityEngine.StandIn.Engine and .Ui; the Down/Up edges last one frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Runtime.deltaTime; } }
         public static float unscaledDeltaTime { get { return Runtime.deltaTime; } }
         public static float realtimeSinceStartup { get { return (float)Runtime.realtime; } }
-        public static int frameCount { get { return Runtime.frame; } }
     }
 
     public static class Input

@@ -162,12 +162,12 @@ namespace UnityEngine.StandIn
         }
     }
 
-    // The device the game runs on, as Application/Screen report it; settable by the host and tests.
+    // The device the game runs on, as Application/Screen report it.
     public static class Device
     {
-        public static string ProductName { get; set; } = "Liga Piratov";
-        public static string Version { get; set; } = "1.0.0";
-        public static int ScreenWidth { get; set; } = 1080;
-        public static int ScreenHeight { get; set; } = 1920;
+        public static string ProductName { get; } = "Liga Piratov";
+        public static string Version { get; } = "1.0.0";
+        public static int ScreenWidth { get; } = 1080;
+        public static int ScreenHeight { get; } = 1920;
     }
 }

@@ -1,10 +1,7 @@
-// Stand-in of Unity's Shader ids, Material, Gradient, AnimationCurve, IMGUI labels and JsonUtility (state only; nothing is drawn).
+// Stand-in of Unity's Shader ids, Material, Gradient, AnimationCurve and IMGUI labels (state only; nothing is drawn).
 // Gradient, AnimationCurve and GUIStyle are [Serializable] so that, as in Unity, an object built from a file always has them.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -32,7 +29,6 @@ namespace UnityEngine
         public Texture mainTexture { get; set; }
 
         public void SetFloat(int nameID, float value) { floats[nameID] = value; }
-        public float GetFloat(int nameID) { return floats.TryGetValue(nameID, out float value) ? value : 0f; }
     }
 
     [Serializable]
@@ -75,35 +71,5 @@ namespace UnityEngine
     {
         // IMGUI is not drawn here.
         public static void Label(string text, GUIStyle style) { }
-    }
-
-    // Unity's JsonUtility (de)serializes public and [SerializeField] fields; here Newtonsoft.Json does it.
-    public static class JsonUtility
-    {
-        private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsResolver() };
-
-        public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, settings); }
-        public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, settings); }
-
-        private class FieldsResolver : DefaultContractResolver
-        {
-            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
-            {
-                List<MemberInfo> members = new List<MemberInfo>();
-                for (Type type = objectType; type != null && type != typeof(object); type = type.BaseType)
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
-                            members.Add(field);
-                return members;
-            }
-
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-            {
-                JsonProperty property = base.CreateProperty(member, memberSerialization);
-                property.Readable = property.Writable = true;
-                return property;
-            }
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in of Unity's inspector attributes the game's scripts carry (markers only; SerializeField also marks fields
-// that scene/prefab files and JsonUtility fill).
+// that scene/prefab files fill).
 using System;
 
 namespace UnityEngine

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -51,22 +51,10 @@ namespace UnityEngine.Networking
             this.uploadHandler = uploadHandler;
         }
 
-        public static UnityWebRequest Get(string url)
-        {
-            return new UnityWebRequest(url, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        }
-
         // The body is sent as it is (UTF-8); its Content-Type can be set with SetRequestHeader.
         public static UnityWebRequest Post(string url, string postData)
         {
             UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(url, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
-        public static UnityWebRequest Post(string url, Dictionary<string, string> formFields)
-        {
-            byte[] form = new FormUrlEncodedContent(formFields).ReadAsByteArrayAsync().Result;
-            UploadHandlerRaw upload = new UploadHandlerRaw(form) { contentType = "application/x-www-form-urlencoded" };
             return new UnityWebRequest(url, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
         }
 
@@ -87,8 +75,6 @@ namespace UnityEngine.Networking
             }
             return operation;
         }
-
-        public void Dispose() { }
 
         private async Task Run()
         {

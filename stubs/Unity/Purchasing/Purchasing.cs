@@ -48,14 +48,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public string storeSpecificId { get; }
-        public ProductType type { get; }
 
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
     }
 
@@ -65,14 +61,10 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
-
-        // The store here is Google Play (the game's platform is Android).
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            string storeId = storeIDs?.FirstOrDefault(pair => pair.Key == GooglePlay.Name).Value ?? id;
             definitions.RemoveAll(definition => definition.id == id);
-            definitions.Add(new ProductDefinition(id, storeId, type));
+            definitions.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -80,18 +72,10 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
-        public string isoCurrencyCode { get; }
-        public decimal localizedPrice { get; }
 
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string priceString)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
-            isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
         }
     }
 
@@ -115,7 +99,6 @@ namespace UnityEngine.Purchasing
 
         internal ProductCollection(Product[] products) { this.products = products; }
 
-        public Product[] all { get { return products; } }
         public Product WithID(string id) { return products.FirstOrDefault(product => product.definition.id == id); }
     }
 
@@ -132,7 +115,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IStoreListener
@@ -157,7 +139,7 @@ namespace UnityEngine.Purchasing
             Product[] products = builder.definitions.Select((definition, index) =>
             {
                 decimal price = 0.99m + index;
-                ProductMetadata metadata = new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture), definition.id, definition.id, "USD", price);
+                ProductMetadata metadata = new ProductMetadata("$" + price.ToString("0.00", CultureInfo.InvariantCulture));
                 return new Product(definition, metadata);
             }).ToArray();
             StoreController controller = new StoreController(listener, new ProductCollection(products));
@@ -175,8 +157,6 @@ namespace UnityEngine.Purchasing
                 this.listener = listener;
                 this.products = products;
             }
-
-            public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
 
             public void InitiatePurchase(Product product)
             {

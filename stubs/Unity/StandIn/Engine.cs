@@ -60,9 +60,6 @@ namespace UnityEngine.StandIn
         // The mouse (or touch) at a screen (= world) position, pressed or not; the Down/Up edge lasts the next frame.
         public static void SetMouse(Vector3 position, bool pressed) { Input.SetMouse(position, pressed); }
 
-        // A key released (Input.GetKeyUp) during the next frame.
-        public static void KeyUp(KeyCode key) { Input.KeyUp(key); }
-
         // OnApplicationPause(paused) to every active script.
         public static void ApplicationPause(bool paused) { Runtime.ApplicationPause(paused); }
     }
