@@ -147,7 +147,7 @@ namespace GameServerStandIn
 
         public object SetUserInfo(Call c)
         {
-            c.User();
+            c.User();   // the arguments are checked, not kept: nothing reads them
             c.Str("appVersion");
             c.Int("bundleVersion");
             c.Str("language");
