@@ -1,7 +1,8 @@
 // Test helper: each test starts as a new program would: a fresh engine stand-in, a fresh PlayerPrefs folder, every static
 // field of the game's own types as the program starts (singletons, static events, ObjectPool's pools, flags such as
 // ComboBannerWindow.IsShowed and InputHandler.Enabled), UnityEngine.Random seeded alike, and the stand-in's static test
-// switches cleared, the language setting English whatever the machine's; server bodies are read from JSON as Request.GetResponse<T> reads them (Newtonsoft).
+// switches cleared, the language setting English whatever the machine's; server bodies are read from JSON as
+// Request.GetResponse<T> reads them (Newtonsoft).
 using System;
 using System.Collections;
 using System.IO;

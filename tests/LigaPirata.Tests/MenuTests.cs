@@ -238,7 +238,7 @@ namespace LigaPirata.Tests
         }
 
         [Fact]
-        public void The_analytics_session_ends_on_pause_and_starts_again_on_a_resume_after_five_minutes_away()
+        public void Pause_ends_the_analytics_session_a_resume_after_five_minutes_starts_one_and_an_ended_season_reboots()
         {
             FirstStart();
             Assert.True(Until(() => ServerUser.sessions.Count == 1));
@@ -252,6 +252,12 @@ namespace LigaPirata.Tests
             Engine.ApplicationPause(false);
             Assert.True(Until(() => ServerUser.sessions.Count == 1));
             Assert.NotNull(Ui.Find("Canvas/HomePage"));
+
+            // The season ended while away: the return from pause starts the game again.
+            DM.SetSeason(new Lanvedex.Season(DM.Season.Id, DM.Season.Rank, TimeManager.Instance.NetworkDateTime.AddSeconds(-1)));
+            Engine.ApplicationPause(true);
+            Engine.ApplicationPause(false);
+            Assert.True(Scene("Start"));
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         // Clips are blank placeholders: one played once (or as a one-shot) lasts this long in game time.
-        internal const double BlankClipLength = 2;
+        private const double BlankClipLength = 2;
 
         private float volumeValue = 1f;
         private bool playing;
