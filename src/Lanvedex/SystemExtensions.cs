@@ -16,7 +16,7 @@ namespace Lanvedex
         }
 
         /// <summary>
-        /// Time left as "2d 5h" when a day or more is left, else "05:07:09".
+        /// Time left as "2d 5h" (the dictionary's time_left_days_format) when a day or more is left, else "05:07:09".
         /// </summary>
         public static string ToLeftDateTimeFormat(this TimeSpan value)
         {
@@ -24,7 +24,7 @@ namespace Lanvedex
 
             if (value.Days > 0)
             {
-                return string.Format("{0}d {1}h", value.Days, value.Hours);
+                return Singleton<Localization>.Instance.Get("time_left_days_format", value.Days, value.Hours);
             }
             return string.Format("{0:00}:{1:00}:{2:00}", value.Hours, value.Minutes, value.Seconds);
         }

@@ -155,6 +155,7 @@ namespace LigaPirata.Tests
                 Assert.Equal("Ранг 25", Text("RankView/titleText"));
                 Assert.Equal(server.State.EventStart.AddDays(server.State.Catalog.game_event.days), DM.GameEvent.EndDate);
                 Assert.Equal(server.State.SeasonEnd, DM.Season.EndDate);
+                Assert.Equal("2д 5ч", new TimeSpan(2, 5, 0, 0).ToLeftDateTimeFormat());
             }
             finally
             {
