@@ -77,6 +77,11 @@ namespace Lanvedex
 
         public Request DownloadAssetBundle(string assetBundleName, Hash128 hash)
         {
+            if (assetBundles.TryGetValue(assetBundleName, out var oldAssetBundle))
+            {
+                oldAssetBundle.Unload(true);
+                assetBundles.Remove(assetBundleName);
+            }
             var unityWebRequest = UnityWebRequestAssetBundle.GetAssetBundle(baseUrl + assetBundleName, hash, 0);
             unityWebRequest.timeout = timeout;
             return new Request(unityWebRequest, request =>
@@ -85,10 +90,6 @@ namespace Lanvedex
                 if (assetBundle == null)
                 {
                     return;
-                }
-                if (assetBundles.TryGetValue(assetBundleName, out var oldAssetBundle))
-                {
-                    oldAssetBundle.Unload(true);
                 }
                 assetBundles[assetBundleName] = assetBundle;
             });

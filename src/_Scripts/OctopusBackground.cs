@@ -10,6 +10,7 @@ namespace Lanvedex.Game
         private SpriteRenderer spriteRenderer;
         public void Show()
         {
+            StopAllCoroutines();
             gameObject.SetActive(true);
             spriteRenderer.color = Color.white;
         }

@@ -68,7 +68,8 @@ namespace LigaPirata.Tests
         public void Daily_quests_keep_their_task_and_reward_and_complete_at_the_task_value()
         {
             var quests = Body<R.DailyQuestsBody>(@"{data:{change_available:true,daily_quests:[
-                {id:7,type:1,group_id:2,task_value:5,current_value:3,received_item:{type:1,type_id:0,count:50}}]}}").data.daily_quests.ToDailyQuests();
+                {id:7,type:1,group_id:2,task_value:5,current_value:3,received_item:{type:1,type_id:0,count:50}},
+                {id:8,type:1,group_id:3,task_value:5,current_value:5,received_item:{type:1,type_id:0,count:50}}]}}").data.daily_quests.ToDailyQuests();
 
             DailyQuest quest = quests[7];
             Assert.Equal((E_DailyQuestType.WIN_MATCHES, 2, 5, 3), (quest.Type, quest.Group, quest.TaskValue, quest.CurrentValue));
@@ -79,6 +80,7 @@ namespace LigaPirata.Tests
             quest.AddCurrentValue(4);
             Assert.Equal(5, quest.CurrentValue);
             Assert.True(quest.IsComplete && quest.NeedSync);
+            Assert.True(quests[8].IsComplete);   // saved as done
         }
     }
 }

@@ -116,6 +116,12 @@ namespace LigaPirata.Tests
             int bossHp = DM.Match.OpponentRoundResult.HpLeft, hp = DM.CurrShip.Hp;
             Assert.True(DM.Match.PlayerRoundResult.HpLeft < hp && bossHp < bossMax);
 
+            user.resources.gold = 0;   // the server refuses the continue; after its error the button is there again
+            Click("Buttons/continueButton");
+            Assert.True(Shown("ErrorWindow/okButton"));
+            Click("ErrorWindow/okButton");
+            user.resources.gold = 25;
+            Engine.Step(2);
             Click("Buttons/continueButton");
             Assert.True(Playing());
             Assert.Null(Ui.Find("LossBossWindow"));

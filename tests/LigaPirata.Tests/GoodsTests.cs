@@ -71,6 +71,8 @@ namespace LigaPirata.Tests
 
             for (int chest = 0; chest < 2; chest++)
             {
+                var type = server.State.Catalog.ChestType(1);
+                type.min_items = type.max_items = 4 - chest;   // the second gives 3 items: a count with no positions of its own
                 Mouse(0, -450, true);
                 Mouse(0, 250, true);
                 Mouse(0, 250, false);
@@ -87,7 +89,7 @@ namespace LigaPirata.Tests
                 else
                     Click("OpenChestWindow/skipButton");
                 Assert.True(Opened("OpenChestWindow/closeButton"));
-                Assert.Equal(4, Ui.FindAll("OpenChestWindow/panelTransform").Single().transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name != "chestView"));
+                Assert.Equal(4 - chest, Ui.FindAll("OpenChestWindow/panelTransform").Single().transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name != "chestView"));
                 Engine.Step(30);
                 Assert.False(ItemShown());
                 Click("OpenChestWindow/closeButton");

@@ -76,10 +76,14 @@ namespace LigaPirata.Tests
             GuestStart("Bob_2");
             Assert.True(Run(InMenu));
             string key = DM.UserKey, alias = DM.UserInfo.Alias;
+            var inviter = server.State.CreateUser(server.State.NewKey());
+            DM.SetInviteCode(inviter.alias);   // kept from an invite link: sent at the next start
             int users = server.State.Users.Count;
 
             Restart();
             Assert.True(Run(InMenu));
+            Assert.Equal(inviter.alias, server.State.Users[key].invite_code_used);
+            Assert.Equal("", DM.InviteCode);
 
             Assert.Equal(key, DM.UserKey);
             Assert.Equal(alias, DM.UserInfo.Alias);

@@ -19,8 +19,8 @@ namespace Lanvedex
         {
             while (target.MoveNext())
             {
-                Result = (T)target.Current;
-                yield return Result;
+                if (target.Current is T result) Result = result;
+                yield return target.Current;
             }
         }
     }

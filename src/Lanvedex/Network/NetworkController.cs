@@ -133,7 +133,8 @@ namespace Lanvedex.Network
                 body[(string)args[i]] = value == null ? JValue.CreateNull() : value is System.Enum ? new JValue(System.Convert.ToInt32(value)) : JToken.FromObject(value);
             }
 
-            var unityWebRequest = UnityWebRequest.Post($"{SingletonScriptableObject<ObscuredConfig>.Instance.ApiUrl}/{method}", body.ToString(Newtonsoft.Json.Formatting.None));
+            var unityWebRequest = new UnityWebRequest($"{SingletonScriptableObject<ObscuredConfig>.Instance.ApiUrl}/{method}", UnityWebRequest.kHttpVerbPOST,
+                                                      new DownloadHandlerBuffer(), new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(body.ToString(Newtonsoft.Json.Formatting.None))));
             unityWebRequest.SetRequestHeader("Content-Type", "application/json");
             unityWebRequest.timeout = TIMEOUT;
 

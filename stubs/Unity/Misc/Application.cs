@@ -32,6 +32,7 @@ namespace UnityEngine
         public static string persistentDataPath { get { return StandIn.Paths.PersistentDataPath; } }
         public static string productName { get { return StandIn.Device.ProductName; } }
         public static string version { get { return StandIn.Device.Version; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }   // the stand-in plays an Android phone
 
         public static void OpenURL(string url)
         {

@@ -51,13 +51,6 @@ namespace UnityEngine.Networking
             this.uploadHandler = uploadHandler;
         }
 
-        // The body is sent as it is (UTF-8); its Content-Type can be set with SetRequestHeader.
-        public static UnityWebRequest Post(string url, string postData)
-        {
-            UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(url, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
         public void SetRequestHeader(string name, string value)
         {
             if (string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase) && uploadHandler != null)

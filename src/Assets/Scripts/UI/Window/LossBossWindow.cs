@@ -97,6 +97,8 @@ namespace Lanvedex.Window
 				{
 					yield return null;
 				}
+
+				continueButton.interactable = true;
 			}
 			else
 			{

@@ -123,7 +123,7 @@ namespace Lanvedex.Start
 				}
 			}
 			
-			Singleton<DataManager>.Instance.SetInviteCode("user_5cff9be7008b3");
+			//Singleton<DataManager>.Instance.SetInviteCode("user_5cff9be7008b3");
 			if (!string.IsNullOrEmpty(Singleton<DataManager>.Instance.InviteCode))
 			{
 				yield return SendingUserInviteCode(Singleton<DataManager>.Instance.InviteCode);
@@ -323,7 +323,7 @@ namespace Lanvedex.Start
 			while (true)
 			{
 				var request = SingletonMonoBehaviour<NetworkController>.Instance.SetUserInfo(Application.version, Singleton<DataManager>.Instance.BundleVersion, AppSettings.Language.ToString(),
-				                                                                             SystemInfo.deviceUniqueIdentifier, RuntimePlatform.Android);
+				                                                                             SystemInfo.deviceUniqueIdentifier, Application.platform);
 				while (!request.IsDone) yield return null;
 
 				if (!request.IsError)

@@ -23,6 +23,7 @@ namespace Lanvedex
 			TaskValue = taskValue;
 			CurrentValue = currentValue;
 			ReceivedItem = receivedItem;
+			IsComplete = currentValue >= taskValue;
 			NeedSync = false;
 			NeedShow = false;
 		}

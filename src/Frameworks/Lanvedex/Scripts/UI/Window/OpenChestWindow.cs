@@ -119,6 +119,7 @@ namespace Lanvedex.Window
 			else
 			{
 				Debug.LogWarningFormat ("Need to add positions for {0} items", ReceivedItems.Length);
+				_smallItemPositions = new Vector3[ReceivedItems.Length];
 			}
 
 			for (int i = 0; i < ReceivedItems.Length; i++)
