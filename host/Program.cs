@@ -44,7 +44,10 @@ public static class Program
                     case "press": done = Ui.Press(name); break;
                     case "release": done = Ui.Release(name); break;
                     case "key": Ui.Key(name); break;
-                    case "wait": waitUntil = clock.Elapsed.TotalSeconds + double.Parse(name, System.Globalization.CultureInfo.InvariantCulture); break;
+                    case "wait":
+                        done = double.TryParse(name, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds);
+                        if (done) waitUntil = clock.Elapsed.TotalSeconds + seconds;
+                        break;
                     case "screen": Console.WriteLine("--- screen ---\n" + Ui.Screen()); break;
                     case "sprites": Console.Write("--- sprites ---\n" + Ui.Sprites()); break;
                     case "pause": Engine.ApplicationPause(true); break;

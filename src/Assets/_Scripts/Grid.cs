@@ -206,6 +206,7 @@ namespace Lanvedex.Game
                         chipDatas[i, j].chipType = GetNewChipType(false, withDebuffParrot);
                         chipDatas[i, j].chipStatus = E_ChipStatus.Normal;
                         chipDatas[i, j].isAvailable = true;
+                        chipDatas[i, j].isTrigger = false;
                     }
                 }
             } while (IsChipMatch(false) || !IsAvailableStep(false));

@@ -41,11 +41,11 @@ namespace Lanvedex
             localizedText = new Dictionary<string, string>();
             for (int i = 0; i < lines.Length; i++)
             {
-                string[] pair = lines[i].Split(new string[] { " ~ " }, System.StringSplitOptions.None);
+                string[] pair = lines[i].TrimEnd('\r').Split(new string[] { " ~ " }, System.StringSplitOptions.None);
 
                 if (pair.Length > 1)
                 {
-                    localizedText.Add(pair[0], pair[1].Replace("\\n", "\n"));
+                    localizedText[pair[0]] = pair[1].Replace("\\n", "\n");
                 }
             }
         }

@@ -46,6 +46,7 @@ namespace Lanvedex.Window
         public override void Hide(bool animation = true)
         {
             onOkButtonClicked = null;
+            onCloseButtonClicked = null;
             base.Hide(animation);
         }
 

@@ -228,7 +228,10 @@ namespace Lanvedex.Window {
 			});
 
 			if (string.IsNullOrEmpty (shortLink))
+			{
+				inviteFriendButton.interactable = true;
 				yield break;
+			}
 
 			new NativeShare()
 				.SetSubject (Singleton<Localization>.Instance.Get("share_invite_friend_subject"))
