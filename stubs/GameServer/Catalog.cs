@@ -1,5 +1,5 @@
 // Stand-in of the game server: its catalog (catalog.json beside the program), its settings and the game's enum numbers.
-// A whole game server is not rebuilt; field names follow the game's Response DTOs (src/Assets/Lanvedex/Script/TormelinIOS/Network/Response.cs).
+// A whole game server is not rebuilt; field names follow the game's Response DTOs (src/Lanvedex/Network/Response.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
