@@ -1,4 +1,4 @@
-// Issue 7: the game event boss fight through the Menu and Game scenes as their files build them, against the server
+// The game event boss fight through the Menu and Game scenes as their files build them, against the server
 // stand-in started here (Attack -> boss card -> rounds -> WinBossWindow / LossBossWindow -> event rewards on home, or
 // PvP when the server has no event); TrainingMatchBehavior's round rules and a match from DataManager.CreateTrainingMatch.
 using System;
@@ -142,7 +142,7 @@ namespace LigaPirata.Tests
             Click("ErrorWindow/okButton");
             Assert.Equal((5, 5), (DM.Gold, user.resources.gold));
             Engine.Step();
-            Click("Buttons/continueButton");   // the offer again after the unpaid answer (B20); its close ends the fight
+            Click("Buttons/continueButton");   // the offer again after the unpaid answer; its close ends the fight
             Assert.True(Shown("MessageWindow/cancelButton"));
             Click("MessageWindow/cancelButton");
             Assert.True(Scene("Menu"));

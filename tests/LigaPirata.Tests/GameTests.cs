@@ -1,4 +1,4 @@
-// Issue 6: a PvP match against the server stand-in's bot (started here): Attack and the search on the Menu, then the Game
+// A PvP match against the server stand-in's bot (started here): Attack and the search on the Menu, then the Game
 // scene as its file builds it: rounds on the board (input through the stand-in), battles, the match end, back to the Menu.
 using System;
 using System.Linq;
@@ -29,7 +29,7 @@ namespace LigaPirata.Tests
         {
             GuestStart("Bob_6");
             Assert.True(Engine.RunUntil(() => server.State.Users.Count == 1, 3000));
-            server.State.Users.Values.Single().tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = 2, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
+            server.State.Users.Values.Single().tutorial_settings = new GameServerStandIn.TutorialSettings { main_status = (int)E_TutorialStatus.Completed, is_end_help_newbie = true, is_upgade_ship = true, is_chest_with_skin = true };
             Assert.True(Until(() => Ui.Find("HomePage/AttackButton") != null && Ui.Find("ScenePreloaderWindow") == null, 6000));
             if (Ui.Find("ComboBannerWindow") != null)
                 Click("ComboBannerWindow/closeButton");   // the promo banner shows once a run

@@ -1,4 +1,4 @@
-// Issue 5: the goods pages of the Menu scene as its file builds them (chest gallery and OpenChestWindow, store, drafts trade,
+// The goods pages of the Menu scene as its file builds them (chest gallery and OpenChestWindow, store, drafts trade,
 // ship gallery, ship info and skins, create/upgrade) for a player set up on the server stand-in started here (DataManager
 // ends with what the server computed); and the rules they rest on (DataManager create/skins; the store's affordability
 // branches are in the store test).

@@ -1,4 +1,4 @@
-// Issue 4: the Menu scene as its file builds it (MenuController, its pages and bars, the windows of the home page) after a
+// The Menu scene as its file builds it (MenuController, its pages and bars, the windows of the home page) after a
 // guest start, against the server stand-in started here: menu sync, free chest, daily quests, rate app and combo banner,
 // profile, settings, game event / info pages with Back and Escape; the page turn rules and DataManager's collect methods.
 using System;
@@ -367,7 +367,7 @@ namespace LigaPirata.Tests
                 data.CollectSeasonReward();
                 data.SetFreeChestInfo(new FreeChestInfo(DateTime.UtcNow, new ReceivedItem(E_ReceivedItemType.Wood, 0, 4)));
                 data.CollectFreeChest();
-                data.SetDailyQuestRewards(new[] { new DailyQuest(1, (E_DailyQuestType)0, 1, 5, 5, new ReceivedItem(E_ReceivedItemType.Silver, 0, 6)) });
+                data.SetDailyQuestRewards(new[] { new DailyQuest(1, E_DailyQuestType.DEAL_DAMAGE, 1, 5, 5, new ReceivedItem(E_ReceivedItemType.Silver, 0, 6)) });
                 data.CollectDailyQuestRewards();
             }
             finally

@@ -1,4 +1,4 @@
-// Issue 3: the start (Start scene as its file builds it, StartController) against the server stand-in started here, and
+// The start (Start scene as its file builds it, StartController) against the server stand-in started here, and
 // its error paths.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 8: the tutorials through TutorialController (on the Start scene's persistent Managers) and the TutorialProcess
+// The tutorials through TutorialController (on the Start scene's persistent Managers) and the TutorialProcess
 // prefab, against the server stand-in started here; the rules of TutorialSettings.
 using System.Linq;
 using GameServerStandIn;
