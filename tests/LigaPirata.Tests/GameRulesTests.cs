@@ -1,4 +1,4 @@
-// Issue 6: the rules the match rests on: GameProcess scoring and combos on a board dealt from given chips (the GameProcess and
+// The rules the match rests on: GameProcess scoring and combos on a board dealt from given chips (the GameProcess and
 // CameraController of the Game scene file), SkinPropertyHandler, the next round's settings, Match results.
 using System.Collections.Generic;
 using System.IO;
@@ -91,7 +91,7 @@ namespace LigaPirata.Tests
             var newbie = new SkinPropertyHandler(new E_SkinPropertyType[0], true);
 
             Assert.Equal(new[] { 1, 3, 3, 4, 0 }, new[] { skin.GetBonus(E.Cannon, 3, 0), skin.GetBonus(E.Bomb, 4, 0), skin.GetBonus(E.Shield, 3, 5), skin.GetBonus(E.Wheel, 5, 2), plain.GetBonus(E.Cannon, 5, 6) });
-            Assert.Equal(new[] { true, false, true, true, false }, new[] { skin.СheckSingleHint(1f), plain.СheckSingleHint(3.9f), plain.СheckSingleHint(4f), newbie.СheckSingleHint(0.1f), skin.СheckSingleHint(0.5f) });
+            Assert.Equal(new[] { true, false, true, true, false }, new[] { skin.CheckSingleHint(1f), plain.CheckSingleHint(3.9f), plain.CheckSingleHint(4f), newbie.CheckSingleHint(0.1f), skin.CheckSingleHint(0.5f) });
             var debuffs = new List<E> { E.OctopusBuff, E.ParrotBuff };
             skin.RemoveProtectionDebuffs(debuffs);
             Assert.Equal(new[] { E.OctopusBuff }, debuffs);

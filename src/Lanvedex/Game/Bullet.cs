@@ -29,14 +29,14 @@ namespace Lanvedex.Game
 
         private IEnumerator Flight()
         {
-            Vector3 vector = Vector3.zero;
+            Vector3 position = Vector3.zero;
             float factor = 0;
             while (factor < 1)
             {
                 factor += Time.deltaTime * speed;
-                vector = Vector3.Lerp(fromPosition, toPosition, factor);
-                vector.y += Mathf.Sin(factor * Mathf.PI) * heighModifier;
-                transform.localPosition = vector;
+                position = Vector3.Lerp(fromPosition, toPosition, factor);
+                position.y += Mathf.Sin(factor * Mathf.PI) * heighModifier;
+                transform.localPosition = position;
                 yield return null;
             }
             onAnimationEnded?.Invoke();

@@ -12,7 +12,7 @@ namespace Lanvedex.Game
 
         public const string TAG = "Cell";
         public const int LAYER = 8;
-        public const int LAYER_MASK = 1 << 1 | 1 << 8;
+        public const int LAYER_MASK = 1 << 1 | 1 << LAYER;
 
         private BoxCollider2D boxCollider;
         private Vector2[] colliderSizes;

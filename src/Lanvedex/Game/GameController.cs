@@ -25,7 +25,7 @@ namespace Lanvedex.Game
             SceneController.onPreloaderHided += AfterStart;
             
             TimeManager.onEverySecondUpdate += TimeManager_OnEverySecondUpdate;
-            GameProcess.onRoundStarted += GameController_OnRoundStarted;
+            GameProcess.onRoundStarted += GameProcess_OnRoundStarted;
             GameProcess.onRoundEnded += GameProcess_OnRoundEnded;
             GameInterface.onBoostButtonClicked += GameInterface_OnBoostButtonClicked;
         }
@@ -35,7 +35,7 @@ namespace Lanvedex.Game
             SceneController.onPreloaderHided -= AfterStart;
             
             TimeManager.onEverySecondUpdate -= TimeManager_OnEverySecondUpdate;
-            GameProcess.onRoundStarted -= GameController_OnRoundStarted;
+            GameProcess.onRoundStarted -= GameProcess_OnRoundStarted;
             GameProcess.onRoundEnded -= GameProcess_OnRoundEnded;
             GameInterface.onBoostButtonClicked -= GameInterface_OnBoostButtonClicked;
         }
@@ -407,8 +407,8 @@ namespace Lanvedex.Game
             }
         }
 
-        #region GameController Event Handlers
-        private void GameController_OnRoundStarted()
+        #region GameProcess Event Handlers
+        private void GameProcess_OnRoundStarted()
         {
             UpdateBoosts();
         }

@@ -78,10 +78,10 @@ namespace Lanvedex.Game
 
         private void OnEnable()
         {
-            GameProcess.onRoundBeforeStarted += GameController_OnRoundBeforeStarted;
-            GameProcess.onRoundBeforeEnded += GameController_OnRoundBeforeEnded;
-            GameProcess.onRoundEnded += GameController_OnRoundEnded;
-            GameProcess.onNoMoreSteps += GameController_OnNoMoreSteps;
+            GameProcess.onRoundBeforeStarted += GameProcess_OnRoundBeforeStarted;
+            GameProcess.onRoundBeforeEnded += GameProcess_OnRoundBeforeEnded;
+            GameProcess.onRoundEnded += GameProcess_OnRoundEnded;
+            GameProcess.onNoMoreSteps += GameProcess_OnNoMoreSteps;
             GameProcess.onRoundTimeChanged += GameProcess_OnRoundTimerChanged;
             GameProcess.onChipMatchCollected += GameProcess_OnChipMatchCollected;
             GameProcess.onDebuffDisabled += GameProcess_OnDebuffDisabled;
@@ -91,10 +91,10 @@ namespace Lanvedex.Game
 
         private void OnDisable()
         {
-            GameProcess.onRoundBeforeStarted -= GameController_OnRoundBeforeStarted;
-            GameProcess.onRoundBeforeEnded -= GameController_OnRoundBeforeEnded;
-            GameProcess.onRoundEnded -= GameController_OnRoundEnded;
-            GameProcess.onNoMoreSteps -= GameController_OnNoMoreSteps;
+            GameProcess.onRoundBeforeStarted -= GameProcess_OnRoundBeforeStarted;
+            GameProcess.onRoundBeforeEnded -= GameProcess_OnRoundBeforeEnded;
+            GameProcess.onRoundEnded -= GameProcess_OnRoundEnded;
+            GameProcess.onNoMoreSteps -= GameProcess_OnNoMoreSteps;
             GameProcess.onRoundTimeChanged -= GameProcess_OnRoundTimerChanged;
             GameProcess.onChipMatchCollected -= GameProcess_OnChipMatchCollected;
             GameProcess.onDebuffDisabled -= GameProcess_OnDebuffDisabled;
@@ -167,16 +167,16 @@ namespace Lanvedex.Game
             timerText.text = Mathf.FloorToInt(timeLeft).ToString();
         }
 
-        private void GameController_OnRoundBeforeStarted(Round round)
+        private void GameProcess_OnRoundBeforeStarted(Round round)
         {
             StartCoroutine(RoundBeforeStarted(round));
         }
         IEnumerator RoundBeforeStarted(Round round)
         {
-            timerText.text = Mathf.CeilToInt((float)round.TimeLeft).ToString();
+            timerText.text = Mathf.CeilToInt(round.TimeLeft).ToString();
             roundText.text = round.Number.ToString();
-            playerView.SetAttack((int)round.Attack);
-            playerView.SetDefense((int)round.Defense);
+            playerView.SetAttack(round.Attack);
+            playerView.SetDefense(round.Defense);
             
             luckyChipImage.gameObject.SetActive(true);
             luckyChipImage.sprite = chipSprites[(int)round.LuckyChipType];
@@ -185,19 +185,19 @@ namespace Lanvedex.Game
                 octopusBackground.Show();
             else octopusBackground.Hide(false);
 
-            roundNumberFlyPanel.ShowAndHide((int)round.Number, round.IsFinal, 0.8f);
+            roundNumberFlyPanel.ShowAndHide(round.Number, round.IsFinal, 0.8f);
             yield return new WaitForSecondsRealtime(1.8f);
             startFlyPanel.ShowAndHide(1);
         }
 
-        private void GameController_OnRoundBeforeEnded()
+        private void GameProcess_OnRoundBeforeEnded()
         {
             timeUpFlyPanel.Show();
             playerView.HideBuffs();
             opponentView.HideBuffs();
         }
 
-        private void GameController_OnRoundEnded()
+        private void GameProcess_OnRoundEnded()
         {
             timeUpFlyPanel.Hide();
         }
@@ -242,7 +242,7 @@ namespace Lanvedex.Game
                 octopusBackground.Hide(true);
         }
         
-        private void GameController_OnNoMoreSteps()
+        private void GameProcess_OnNoMoreSteps()
         {
             StartCoroutine(ShowNoMoreSteps());
         }

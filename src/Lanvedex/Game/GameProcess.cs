@@ -146,11 +146,11 @@ namespace Lanvedex.Game
 
 
 			Dictionary<E_ChipType, float> buffProbabilities = skinPropertyHandler.GetBuffChances(roundSettings.PossibleBuffs);
-			grid.SetData(matchId * 1000 + (int)Round.Number, buffProbabilities, 0, 100, roundSettings.BufferChipTypes);
+			grid.SetData(matchId * 1000 + Round.Number, buffProbabilities, 0, 100, roundSettings.BufferChipTypes);
 
 
 			skinPropertyHandler.RemoveProtectionDebuffs(roundSettings.ActiveDebuffs);
-			Round.Restart((int)Round.Number + 1, grid.GetNewChipType(false, false), roundSettings.ActiveDebuffs);
+			Round.Restart(Round.Number + 1, grid.GetNewChipType(false, false), roundSettings.ActiveDebuffs);
 			onRoundBeforeStarted?.Invoke(Round);
 
 
@@ -211,9 +211,7 @@ namespace Lanvedex.Game
 			{
 				for (int row = 0; row < grid.RowCount; row++)
 				{
-					Chip chip = grid.GetChip(col, row);
-
-					chip = ObjectPool.Spawn(chipPrefabs[(int)chipDatas[col, row].chipType], chipsContainer).GetComponent<Chip>();
+					Chip chip = ObjectPool.Spawn(chipPrefabs[(int)chipDatas[col, row].chipType], chipsContainer).GetComponent<Chip>();
 					chip.transform.localPosition = grid.GetCellPosition(col, row);
 					chip.Init(withDebuffOctopus);
 					chip.PlayNormal();
@@ -424,7 +422,7 @@ namespace Lanvedex.Game
 				if (hintTime <= 0f && singleHintTime <= 0f)
 				{
 					inactivityTime += Time.unscaledDeltaTime;
-					if (skinPropertyHandler.СheckSingleHint(inactivityTime))
+					if (skinPropertyHandler.CheckSingleHint(inactivityTime))
 					{
 						singleHintTime = 1f;
 						inactivityTime = 0f;
@@ -443,13 +441,13 @@ namespace Lanvedex.Game
 		{
 			if (Input.GetMouseButton(0))
 			{
-				int count = Physics2D.RaycastNonAlloc(CameraController.Instance.CurrCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, hits, CameraController.Instance.CurrCamera.farClipPlane, 258);
+				int count = Physics2D.RaycastNonAlloc(CameraController.Instance.CurrCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, hits, CameraController.Instance.CurrCamera.farClipPlane, Cell.LAYER_MASK);
 				if (count == 0)
 				{
 					return;
 				}
 
-				if (hits[0].collider.tag == "Cell")
+				if (hits[0].collider.tag == Cell.TAG)
 				{
 					InputPos(hits[0].collider.gameObject.GetComponent<Cell>().Pos, Input.GetMouseButtonDown(0));
 					return;
@@ -539,7 +537,6 @@ namespace Lanvedex.Game
 
 					E_ChipType chipType = (E_ChipType)UnityEngine.Random.Range(0, 7);
 					(chip as ScatterChip).ApplyBaseChipSprite(chipType);
-					ScatterChip scatterChip = chip as ScatterChip;
 					List<Pos2> posList = grid.GetChipMatcheByType(chipType);
 					if (posList.Count > 0)
 					{
@@ -547,7 +544,7 @@ namespace Lanvedex.Game
 						StartCoroutine(DeleteChips(posList));
 					}
 
-					ObjectPool.Recycle(scatterChip.gameObject);
+					ObjectPool.Recycle(chip.gameObject);
 
 					Chip newChip = ObjectPool.Spawn(chipPrefabs[(int)chipType], chipsContainer).GetComponent<Chip>();
 					newChip.transform.localPosition = grid.GetCellPosition(pos);

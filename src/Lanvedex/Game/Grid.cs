@@ -530,10 +530,10 @@ namespace Lanvedex.Game
             }
             else if (chipDatas[col, row].isTrigger)
             {
-                Pos2[] chipMatch1 = new Pos2[1];
-                chipMatch1[0].x = col;
-                chipMatch1[0].y = row;
-                matches.Add(chipMatch1);
+                Pos2[] chipMatch = new Pos2[1];
+                chipMatch[0].x = col;
+                chipMatch[0].y = row;
+                matches.Add(chipMatch);
                 return;
             }
             if (!MatchChipType(col + mustHave.x, row + mustHave.y, chipDatas[col, row].chipType))
@@ -545,14 +545,14 @@ namespace Lanvedex.Game
             {
                 if (MatchChipType(col + pattern[i].x, row + pattern[i].y, chipDatas[col, row].chipType))
                 {
-                    Pos2[] chipMatch1 = new Pos2[3];
-                    chipMatch1[0].x = col;
-                    chipMatch1[0].y = row;
-                    chipMatch1[1].x = col + mustHave.x;
-                    chipMatch1[1].y = row + mustHave.y;
-                    chipMatch1[2].x = col + pattern[i].x;
-                    chipMatch1[2].y = row + pattern[i].y;
-                    matches.Add(chipMatch1);
+                    Pos2[] chipMatch = new Pos2[3];
+                    chipMatch[0].x = col;
+                    chipMatch[0].y = row;
+                    chipMatch[1].x = col + mustHave.x;
+                    chipMatch[1].y = row + mustHave.y;
+                    chipMatch[2].x = col + pattern[i].x;
+                    chipMatch[2].y = row + pattern[i].y;
+                    matches.Add(chipMatch);
                 }
             }
         }

@@ -370,7 +370,7 @@ namespace Lanvedex.Game
 			return value;
 		}
 
-		public bool СheckSingleHint(float inactivityTime)
+		public bool CheckSingleHint(float inactivityTime)
 		{
 			if (this.isHelpNewbie
 			&& inactivityTime >= 0.1f
@@ -401,9 +401,7 @@ namespace Lanvedex.Game
 
 		public void RemoveProtectionDebuffs(List<E_ChipType> chipTypes)
 		{
-			int chipTypesLength = chipTypes.Count;
-
-			for(int i = chipTypesLength - 1; i >= 0; i--)
+			for(int i = chipTypes.Count - 1; i >= 0; i--)
 			{
 
 				if(this.IsProtectionDebuff(chipTypes[i]))

@@ -66,8 +66,8 @@ namespace Lanvedex.Game.Battle
 
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySound("Sounds/BattleStart");
 
-            playerShip.Attack = (int)round.Attack;
-            playerShip.Defense = (int)round.Defense;
+            playerShip.Attack = round.Attack;
+            playerShip.Defense = round.Defense;
 
             opponentShip.Attack = opponentRoundResult.Attack;
             opponentShip.Defense = opponentRoundResult.Defense;

@@ -300,12 +300,12 @@ namespace Lanvedex.Game.Battle
             }
 
             // Show water splash
-            Vector3 position2 = Vector3.zero;
-            position2.x += UnityEngine.Random.Range(1.35f, -1.96f);
-            position2.z += UnityEngine.Random.Range(1.6f, -2.36f);
-            position2.y = 0f;
+            Vector3 splashPosition = Vector3.zero;
+            splashPosition.x += UnityEngine.Random.Range(1.35f, -1.96f);
+            splashPosition.z += UnityEngine.Random.Range(1.6f, -2.36f);
+            splashPosition.y = 0f;
 
-            ObjectPool.Spawn(waterSplashPrefab, transform, position2).transform.localScale = waterSplashScale;
+            ObjectPool.Spawn(waterSplashPrefab, transform, splashPosition).transform.localScale = waterSplashScale;
         }
 
         public void ShowWinner()

@@ -21,7 +21,7 @@ namespace Lanvedex.Game.MatchBehavior
         {
             yield return base.ReceivingGetMatchRound(matchId, round, null, null);
 
-            var matchRoundResult = matchRoundResults[(int)round.Number];
+            var matchRoundResult = matchRoundResults[round.Number];
             if (matchRoundResult.MatchStatus == E_MatchStatus.Ended)
             {
                 if (matchRoundResult.PlayerRoundResult.PlayerStatus == E_PlayerStatus.Won || matchRoundResult.PlayerRoundResult.PlayerStatus == E_PlayerStatus.Draw)
@@ -41,7 +41,7 @@ namespace Lanvedex.Game.MatchBehavior
             Request request;
             while (true)
             {
-                request = NetworkController.Instance.SetGameEventItemResult(gameEventItem.Id, gameEventItem.Status, (int)round.CatchBoostUsed, (int)round.CleanBoostUsed, (int)round.ShuffleBoostUsed, (int)round.HintBoostUsed);
+                request = NetworkController.Instance.SetGameEventItemResult(gameEventItem.Id, gameEventItem.Status, round.CatchBoostUsed, round.CleanBoostUsed, round.ShuffleBoostUsed, round.HintBoostUsed);
                 while (!request.IsDone)
                 {
                     yield return null;

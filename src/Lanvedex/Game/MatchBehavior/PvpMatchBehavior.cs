@@ -18,26 +18,26 @@ namespace Lanvedex.Game.MatchBehavior
             playerChips.Add(E_ChipType.ScatterBuff);
             playerChips.Add(E_ChipType.SpyglassBuff);
 
-            if ((int)round.Number > 0 && matchRoundResults[(int)round.Number].PlayerRoundResult.HpLeft < matchRoundResults[1].PlayerRoundResult.Hp)
+            if (round.Number > 0 && matchRoundResults[round.Number].PlayerRoundResult.HpLeft < matchRoundResults[1].PlayerRoundResult.Hp)
             {
                 playerChips.Add(E_ChipType.HeartBuff);
             }
 
-            if ((int)round.Number != 2)
+            if (round.Number != 2)
             {
                 playerChips.Add(E_ChipType.OctopusBuff);
                 playerChips.Add(E_ChipType.ParrotBuff);
             }
 
             List<E_ChipType> opponentChips = new List<E_ChipType>();
-            if (matchRoundResults.ContainsKey((int)round.Number))
+            if (matchRoundResults.ContainsKey(round.Number))
             {
-                if (matchRoundResults[(int)round.Number].OpponentRoundResult.IsOctopusBuff)
+                if (matchRoundResults[round.Number].OpponentRoundResult.IsOctopusBuff)
                 {
                     opponentChips.Add(E_ChipType.OctopusBuff);
                 }
 
-                if (matchRoundResults[(int)round.Number].OpponentRoundResult.IsParrotBuff)
+                if (matchRoundResults[round.Number].OpponentRoundResult.IsParrotBuff)
                 {
                     opponentChips.Add(E_ChipType.ParrotBuff);
                 }
@@ -58,7 +58,7 @@ namespace Lanvedex.Game.MatchBehavior
             Request request;
             while (true)
             {
-                request = NetworkController.Instance.EndMatchRound(matchId, (int)round.Number, (int)round.Attack, (int)round.Defense, round.IsBuffCollected(E_ChipType.HeartBuff), round.IsBuffCollected(E_ChipType.OctopusBuff), round.IsBuffCollected(E_ChipType.ParrotBuff), (int)round.CatchBoostUsed, (int)round.CleanBoostUsed, (int)round.ShuffleBoostUsed, (int)round.HintBoostUsed);
+                request = NetworkController.Instance.EndMatchRound(matchId, round.Number, round.Attack, round.Defense, round.IsBuffCollected(E_ChipType.HeartBuff), round.IsBuffCollected(E_ChipType.OctopusBuff), round.IsBuffCollected(E_ChipType.ParrotBuff), round.CatchBoostUsed, round.CleanBoostUsed, round.ShuffleBoostUsed, round.HintBoostUsed);
                 while (!request.IsDone)
                 {
                     yield return null;
@@ -106,7 +106,7 @@ namespace Lanvedex.Game.MatchBehavior
             Request request;
             while (true)
             {
-                request = NetworkController.Instance.GetMatchRound(matchId, (int)round.Number);
+                request = NetworkController.Instance.GetMatchRound(matchId, round.Number);
                 while (!request.IsDone)
                 {
                     yield return null;
@@ -153,16 +153,16 @@ namespace Lanvedex.Game.MatchBehavior
             }
 
             var responseBody = request.GetResponse<MatchRoundResultBody>();
-            if (matchRoundResults.ContainsKey((int)round.Number))
+            if (matchRoundResults.ContainsKey(round.Number))
             {
-                matchRoundResults[(int)round.Number] = responseBody.data.ToMatchRoundResult();
+                matchRoundResults[round.Number] = responseBody.data.ToMatchRoundResult();
             }
             else
             {
-                matchRoundResults.Add((int)round.Number, responseBody.data.ToMatchRoundResult());
+                matchRoundResults.Add(round.Number, responseBody.data.ToMatchRoundResult());
             }
 
-            success?.Invoke(matchRoundResults[(int)round.Number]);
+            success?.Invoke(matchRoundResults[round.Number]);
         }
     }
 }

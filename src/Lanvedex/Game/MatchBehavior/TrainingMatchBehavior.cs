@@ -47,26 +47,26 @@ namespace Lanvedex.Game.MatchBehavior
             playerChips.Add(E_ChipType.ScatterBuff);
             playerChips.Add(E_ChipType.SpyglassBuff);
 
-            if ((int)round.Number > 0 && matchRoundResults[(int)round.Number].PlayerRoundResult.HpLeft < matchRoundResults[1].PlayerRoundResult.Hp)
+            if (round.Number > 0 && matchRoundResults[round.Number].PlayerRoundResult.HpLeft < matchRoundResults[1].PlayerRoundResult.Hp)
             {
                 playerChips.Add(E_ChipType.HeartBuff);
             }
 
-            if ((int)round.Number != 2)
+            if (round.Number != 2)
             {
                 playerChips.Add(E_ChipType.OctopusBuff);
                 playerChips.Add(E_ChipType.ParrotBuff);
             }
 
             List<E_ChipType> opponentChips = new List<E_ChipType>();
-            if (matchRoundResults.ContainsKey((int)round.Number))
+            if (matchRoundResults.ContainsKey(round.Number))
             {
-                if (matchRoundResults[(int)round.Number].OpponentRoundResult.IsOctopusBuff)
+                if (matchRoundResults[round.Number].OpponentRoundResult.IsOctopusBuff)
                 {
                     opponentChips.Add(E_ChipType.OctopusBuff);
                 }
 
-                if (matchRoundResults[(int)round.Number].OpponentRoundResult.IsParrotBuff)
+                if (matchRoundResults[round.Number].OpponentRoundResult.IsParrotBuff)
                 {
                     opponentChips.Add(E_ChipType.ParrotBuff);
                 }
@@ -82,7 +82,7 @@ namespace Lanvedex.Game.MatchBehavior
             yield return new WaitForSecondsRealtime(1);
 
             var matchRoundResult = GetMatchRoundResult(round);
-            matchRoundResults.Add((int)round.Number, matchRoundResult);
+            matchRoundResults.Add(round.Number, matchRoundResult);
             success?.Invoke();
         }
 
@@ -90,9 +90,9 @@ namespace Lanvedex.Game.MatchBehavior
         {
             yield return new WaitForSecondsRealtime(1);
 
-            if (matchRoundResults.ContainsKey((int)round.Number))
+            if (matchRoundResults.ContainsKey(round.Number))
             {
-                success?.Invoke(matchRoundResults[(int)round.Number]);
+                success?.Invoke(matchRoundResults[round.Number]);
             }
             else
             {
@@ -103,14 +103,14 @@ namespace Lanvedex.Game.MatchBehavior
 
         protected virtual MatchRoundResult GetMatchRoundResult(Round round)
         {
-            var lastMatchRoundResult = matchRoundResults.ContainsKey((int)round.Number - 1) ? matchRoundResults[(int)round.Number - 1] : null;
+            var lastMatchRoundResult = matchRoundResults.ContainsKey(round.Number - 1) ? matchRoundResults[round.Number - 1] : null;
 
             Player player = new Player
             {
                 playerStatus = E_PlayerStatus.Live,
                 hp = lastMatchRoundResult == null ? playerShip.Hp : lastMatchRoundResult.PlayerRoundResult.HpLeft,
-                attack = Mathf.FloorToInt((int)round.Attack * playerShip.AttackModifier),
-                defense = Mathf.FloorToInt((int)round.Defense * playerShip.DefenseModifier),
+                attack = Mathf.FloorToInt(round.Attack * playerShip.AttackModifier),
+                defense = Mathf.FloorToInt(round.Defense * playerShip.DefenseModifier),
                 isHeartBuff = round.IsBuffCollected(E_ChipType.HeartBuff),
                 isParrotBuff = round.IsBuffCollected(E_ChipType.ParrotBuff),
                 isOctopusBuff = round.IsBuffCollected(E_ChipType.OctopusBuff)
@@ -200,7 +200,7 @@ namespace Lanvedex.Game.MatchBehavior
 
                 matchStatus = E_MatchStatus.Ended;
             }
-            else if (player.hpLeft == 0 || other.hpLeft == 0 || (int)round.Number >= 3)
+            else if (player.hpLeft == 0 || other.hpLeft == 0 || round.Number >= 3)
             {
                 if (player.hpLeft > other.hpLeft)
                 {

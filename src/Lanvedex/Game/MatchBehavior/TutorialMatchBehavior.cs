@@ -37,7 +37,7 @@ namespace Lanvedex.Game.MatchBehavior
 
         public override RoundSettings GetRoundSettings(Round round)
         {
-            if ((int)round.Number > 0)
+            if (round.Number > 0)
             {
                 return base.GetRoundSettings(round);
             }
@@ -53,12 +53,12 @@ namespace Lanvedex.Game.MatchBehavior
 
         protected override MatchRoundResult GetMatchRoundResult(Round round)
         {
-            int number = (int)round.Number;
+            int number = round.Number;
             var lastMatchRoundResult = matchRoundResults.ContainsKey(number - 1) ? matchRoundResults[number - 1] : null;
 
             int hp = lastMatchRoundResult == null ? playerShip.Hp : lastMatchRoundResult.PlayerRoundResult.HpLeft;
-            int attack = Mathf.FloorToInt((int)round.Attack * playerShip.AttackModifier);
-            int defense = Mathf.FloorToInt((int)round.Defense * playerShip.DefenseModifier);
+            int attack = Mathf.FloorToInt(round.Attack * playerShip.AttackModifier);
+            int defense = Mathf.FloorToInt(round.Defense * playerShip.DefenseModifier);
 
             int otherHp = lastMatchRoundResult == null ? opponentShip.Hp : lastMatchRoundResult.OpponentRoundResult.HpLeft;
             int otherAttack = Mathf.Min(Mathf.FloorToInt(botInfo.AttackMin * opponentShip.AttackModifier), defense);
