@@ -75,7 +75,7 @@ namespace Lanvedex.Menu
 
         #endregion
 
-        #region SUIElement
+        #region Page Methods
 
         public override void Init()
         {
@@ -136,7 +136,7 @@ namespace Lanvedex.Menu
         private void SetCount(int value)
         {
             Count = Math.Max(Math.Min(value, COUNT_MAX), COUNT_MIN);
-            removeButton.gameObject.SetActive(Count > 1);
+            removeButton.gameObject.SetActive(Count > COUNT_MIN);
             addButton.gameObject.SetActive(Count < COUNT_MAX);
             sellButton.interactable = Count <= drafts[CurrDraftTypeId].Count;
             buyButton.interactable = DataManager.Instance.Gold >= Count * drafts[CurrDraftTypeId].PriceBuyGold;

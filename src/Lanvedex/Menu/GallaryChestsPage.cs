@@ -87,7 +87,7 @@ namespace Lanvedex.Menu
 
 				foreach (RaycastResult raycastResult in raycastResults)
 				{
-					if (raycastResult.gameObject.tag == "Chest")
+					if (raycastResult.gameObject.tag == ChestItemView.TAG)
 					{
 						isTracking = true;
 						startPointerPosition = CameraController.Instance.CurrCamera.ScreenToWorldPoint(Input.mousePosition);
@@ -135,7 +135,7 @@ namespace Lanvedex.Menu
 
         #endregion
 
-        #region SUIElement
+        #region Page Methods
 
         public override void Init()
         {

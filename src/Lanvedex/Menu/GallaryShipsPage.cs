@@ -22,7 +22,7 @@ namespace Lanvedex.Menu
 
         Dictionary<int, ShipItemView> shipItemViews;
 
-        #region SUIElement
+        #region Page Methods
 
         public override void Init()
         {

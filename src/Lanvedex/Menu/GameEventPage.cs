@@ -35,7 +35,7 @@ namespace Lanvedex.Menu
             }
         }
 
-		#region SUIElement
+		#region Page Methods
 
 		public override void Init()
         {

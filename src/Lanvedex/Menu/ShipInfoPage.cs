@@ -107,7 +107,7 @@ namespace Lanvedex.Menu
 			skinsScrollRect.verticalNormalizedPosition = 1f;
 		}
 
-		private void RemoveSkinTabButton(int key)
+		private void RemoveSkinItemView(int key)
 		{
 			ObjectPool.Recycle(skinItemViews[key].gameObject);
 			skinItemViews.Remove(key);
@@ -214,7 +214,7 @@ namespace Lanvedex.Menu
 			}
 
 			Singleton<DataManager>.Instance.SellSkin(skin);
-			RemoveSkinTabButton(skin.Id);
+			RemoveSkinItemView(skin.Id);
 			SetSelectSkin(currShip.CurrSkin);
 		}
 

@@ -29,7 +29,7 @@ namespace Lanvedex.UI
 
         [Space]
         [SerializeField]
-        private Color blackoutСolor;
+        private Color blackoutColor;
         [SerializeField]
         private Sprite changeSprite;
         [SerializeField]
@@ -204,7 +204,7 @@ namespace Lanvedex.UI
 
         private IEnumerator RemoveStarCorutine(int index)
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlaySound($"Sounds/RemoveStar");
+            SingletonMonoBehaviour<AudioManager>.Instance.PlaySound("Sounds/RemoveStar");
 
             var rect = currentStarRects[index];
             starImages[index].sprite = offStarSprite;
@@ -249,11 +249,11 @@ namespace Lanvedex.UI
                 else
                 {
                     SingletonMonoBehaviour<AudioManager>.Instance.PlaySound("Sounds/GameLoss");
-                    wingLeftImage.color = blackoutСolor;
-                    wingRightImage.color = blackoutСolor;
-                    rankImage.color = blackoutСolor;
-                    rankBgImage.color = blackoutСolor;
-                    rankIconImage.color = blackoutСolor;
+                    wingLeftImage.color = blackoutColor;
+                    wingRightImage.color = blackoutColor;
+                    rankImage.color = blackoutColor;
+                    rankBgImage.color = blackoutColor;
+                    rankIconImage.color = blackoutColor;
                 }
             }
         }

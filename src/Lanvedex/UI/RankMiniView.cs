@@ -24,7 +24,7 @@ namespace Lanvedex.UI
             {
                 titleText.text = Singleton<Localization>.Instance.Get("rank_legend", rank.Place);
                 rankBgImage.gameObject.SetActive(false);
-                rankIconImage.sprite = Resources.Load<Sprite>($"RankMini/RankLegend");
+                rankIconImage.sprite = Resources.Load<Sprite>("RankMini/RankLegend");
                 rankIconImage.gameObject.SetActive(true);
             }
             else
