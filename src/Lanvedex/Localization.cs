@@ -62,8 +62,7 @@ namespace Lanvedex
                 return key;
             }
 
-            string result = localizedText[key];
-            return result;
+            return localizedText[key];
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Lanvedex.Tutorial
 			WindowManager.onWindowLoaded += WindowManager_OnWindowLoaded;
 
 			MenuController.onPageShowed += MenuController_OnPageShowed;
-			MenuController.onPageShowed += MenuController_OnPageShowed2;
+			MenuController.onPageShowed += MenuController_OnPageShowedUpgradeShip;
 		}
 
 		void OnDisable()
@@ -35,7 +35,7 @@ namespace Lanvedex.Tutorial
 			WindowManager.onWindowLoaded -= WindowManager_OnWindowLoaded;
 
 			MenuController.onPageShowed -= MenuController_OnPageShowed;
-			MenuController.onPageShowed -= MenuController_OnPageShowed2;
+			MenuController.onPageShowed -= MenuController_OnPageShowedUpgradeShip;
 		}
 
 		void Init(TutorialSettings tutorialSettings)
@@ -177,7 +177,7 @@ namespace Lanvedex.Tutorial
 			tutorialProcess.ShowEndHelpNewbie();
 		}
 
-		void MenuController_OnPageShowed2(UI.Page obj)
+		void MenuController_OnPageShowedUpgradeShip(UI.Page obj)
 		{
 			if (!(obj is HomePage))
 			{

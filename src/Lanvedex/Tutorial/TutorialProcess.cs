@@ -149,25 +149,25 @@ namespace Lanvedex.Tutorial
 		{
 			StepParam stepParam = Resources.Load<StepParam>("Tutorial/StepParams/StepParam_" + (int)stepType);
 			
-			RectTransform point = (RectTransform)pointer.transform; 
-			point.anchorMin = stepParam.pointerAnchorMin;
-			point.anchorMax = stepParam.pointerAnchorMax;
-			point.anchoredPosition = stepParam.pointerPosition;
-			point.localEulerAngles = stepParam.pointerRotation;
+			RectTransform pointerRect = (RectTransform)pointer.transform; 
+			pointerRect.anchorMin = stepParam.pointerAnchorMin;
+			pointerRect.anchorMax = stepParam.pointerAnchorMax;
+			pointerRect.anchoredPosition = stepParam.pointerPosition;
+			pointerRect.localEulerAngles = stepParam.pointerRotation;
 			pointer.ApplyState(stepParam.pointerState);
 					
-			RectTransform clod = (RectTransform)cloud.transform; 
+			RectTransform cloudRect = (RectTransform)cloud.transform; 
 			cloud.gameObject.SetActive(stepParam.cloudIsActive);
-			clod.anchorMin = stepParam.cloudAnchorMin;
-			clod.anchorMax = stepParam.cloudAnchorMax;			
-			clod.anchoredPosition = stepParam.cloudPosition;
+			cloudRect.anchorMin = stepParam.cloudAnchorMin;
+			cloudRect.anchorMax = stepParam.cloudAnchorMax;			
+			cloudRect.anchoredPosition = stepParam.cloudPosition;
 			
-			RectTransform msk = (RectTransform)mask.transform; 
-			msk.gameObject.SetActive(stepParam.maskIsActive);
-			msk.anchorMin = stepParam.maskAnchorMin;
-			msk.anchorMax = stepParam.maskAnchorMax;
-			msk.sizeDelta = stepParam.maskSize;			
-			msk.anchoredPosition = stepParam.maskPosition;
+			RectTransform maskRect = (RectTransform)mask.transform; 
+			maskRect.gameObject.SetActive(stepParam.maskIsActive);
+			maskRect.anchorMin = stepParam.maskAnchorMin;
+			maskRect.anchorMax = stepParam.maskAnchorMax;
+			maskRect.sizeDelta = stepParam.maskSize;			
+			maskRect.anchoredPosition = stepParam.maskPosition;
 		}
 
 		private IEnumerator ShowStepCoroutine(E_StepType stepType)
